@@ -196,7 +196,7 @@ namespace TwitterInAnApp
             FileInfo info = new FileInfo(Assembly.GetEntryAssembly().Location);
             // The icon is loaded from the Images folder beside the running executable; a missing
             // file throws, and Show swallows the exception.
-            _logoBox = new PictureBox { Image = Image.FromFile(string.Format("{0}\\{1}", info.Directory, @"Images\TwitterLogoNewActivity.ico")),
+            _logoBox = new PictureBox { Image = Image.FromFile(Path.Combine(info.DirectoryName, "Images", "TwitterLogoNewActivity.ico")),
                 Size = new Size(24, 24),
                 SizeMode = PictureBoxSizeMode.StretchImage,
                 Margin = new Padding(5, 5, 0, 0)

@@ -68,7 +68,7 @@ namespace TwitterInAnApp
 			// or matching column is found.
 			if (elementItem != null && !string.IsNullOrEmpty(elementItem) && (elementItem.Contains("js-column-holder") || elementItem.Contains("js-stream-item-content")))
 			{
-				HtmlDocument htmlDocument = new HtmlDocument();
+				HtmlAgilityPack.HtmlDocument htmlDocument = new HtmlAgilityPack.HtmlDocument();
 				if (columnHtml != null)
 				{
 					// When the column markup is supplied it is parsed instead of the element

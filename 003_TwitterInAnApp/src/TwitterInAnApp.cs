@@ -253,8 +253,7 @@ namespace TwitterInAnApp
 
 				if (Configuration.IsMediaPlayerInstalled() == true)
 				{
-					_videoPlayer = new VideoPlayer();
-					_videoPlayer.MoveWindow(this);
+					CreateVideoPlayer();
 				}
 
 				_aboutForm = new About();
@@ -795,7 +794,7 @@ namespace TwitterInAnApp
 				if (VideoAnalyzer.TrackingQueue.ContainsKey(key))
 				{
 					if (VideoAnalyzer.TrackingQueue[key].Result != null)
-						_videoPlayer.Show(this, VideoAnalyzer.TrackingQueue[key].Result.VideoUrls);
+						ShowVideoPlayerWindow(VideoAnalyzer.TrackingQueue[key].Result.VideoUrls);
 				}
 			}
 			else
@@ -803,6 +802,19 @@ namespace TwitterInAnApp
 				MessageBox.Show("Unable to play video, as Windows Media Player is not installed.", "Video Error",
 					MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
+		}
+
+		// The player is WPF: kept in methods of its own so that a runtime without WPF can still
+		// compile and run their callers.
+		private void CreateVideoPlayer()
+		{
+			_videoPlayer = new VideoPlayer();
+			_videoPlayer.MoveWindow(this);
+		}
+
+		private void ShowVideoPlayerWindow(List<string> videoUrls)
+		{
+			_videoPlayer.Show(this, videoUrls);
 		}
 
 		private void EnableDevTools()

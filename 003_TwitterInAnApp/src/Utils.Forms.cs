@@ -108,7 +108,7 @@ namespace TwitterInAnApp
             return controls;
         }
 
-        public static IEnumerable<Control> GetControlsRecursive(Control parent, bool scanChildControls = false, params Type[] controlType)
+        public static IEnumerable<Control> GetControlsRecursive(this Control parent, bool scanChildControls = false, params Type[] controlType)
         {
             List<Control> controls = new List<Control>();
             bool controlFound;
@@ -197,7 +197,7 @@ namespace TwitterInAnApp
         /// Compares rendered text width in pixels using each control's own font. Ties keep the
         /// first control found, and the result is null when no control of controlType exists.
         /// </summary>
-        public static Control GetControlWithWidestText(Control parent, Type controlType, bool scanChildControls = false)
+        public static Control GetControlWithWidestText(this Control parent, Type controlType, bool scanChildControls = false)
         {
             Control widestControl = null;
             foreach (Control c in GetControlsRecursive(parent, scanChildControls, controlType))
@@ -279,7 +279,7 @@ namespace TwitterInAnApp
             parent.ResumeLayout();
         }
 
-        public static void ClearControls(Control parent)
+        public static void ClearControls(this Control parent)
         {
             // Layout is suspended so the removals do not each trigger a layout pass.
             parent.SuspendLayout();
@@ -302,7 +302,7 @@ namespace TwitterInAnApp
         /// ComboBox and CheckBox are handled directly. A null value, any other control or an
         /// unmatched value falls back to setting Value, then Text, by reflection.
         /// </summary>
-        public static void SetControlValue(Control sourceControl, object value)
+        public static void SetControlValue(this Control sourceControl, object value)
         {
             bool valueSet = false;
 

@@ -71,7 +71,7 @@ namespace TwitterInAnApp
                     if (imageLocation.ToLower().StartsWith("http://") == false && imageLocation.ToLower().StartsWith("https://") == false)
                     {
                         // A bare name is joined to the ImagesWebUrl setting with a single '/'.
-                        string webServerImagesFolderURL = ConfigurationReader.GetAppSetting("ImagesWebUrl");
+                        string webServerImagesFolderURL = ConfigurationReader.ConfigurationReader.GetAppSetting("ImagesWebUrl");
                         imageLocation = string.Format("{0}/{1}", webServerImagesFolderURL, imageLocation);
                     }
 
