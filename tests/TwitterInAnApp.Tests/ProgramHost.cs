@@ -53,7 +53,17 @@ namespace TwitterInAnApp.Tests
         public ProgramHost()
         {
             var exe = typeof(TwitterInAnApp).Assembly.Location;
-            _thread = new Thread(() => AppDomain.CurrentDomain.ExecuteAssembly(exe));
+            _thread = new Thread(() =>
+            {
+                // Mono posts every await continuation through one control, made on the first UI
+                // thread of the process; each run of the program here has a UI thread of its own.
+                var invokeControl = new Control();
+                invokeControl.CreateControl();
+                typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic)
+                    .SetValue(null, invokeControl);
+
+                AppDomain.CurrentDomain.ExecuteAssembly(exe);
+            });
             _thread.SetApartmentState(ApartmentState.STA);
             _thread.Start();
 
