@@ -918,7 +918,7 @@ namespace TwitterInAnApp
 				{
 					if (soundTask.Result.Success)
 					{
-						_defaultNotificationSound = soundTask.Result.Result.ToString();
+						_defaultNotificationSound = Convert.ToString(soundTask.Result.Result);
 						InitializeNotificationPlayer();
 					}
 				}
@@ -1457,7 +1457,8 @@ namespace TwitterInAnApp
 			{
 				if (_player != null)
 				{
-					if (string.IsNullOrEmpty(_defaultNotificationSound) == false)
+					if (string.IsNullOrEmpty(_defaultNotificationSound) == false ||
+					    (Configuration.EnableCustomNotificationSound && !string.IsNullOrEmpty(Configuration.CustomNotificationSound)))
 					{
 						if (_player.CurrentPlayerState != MediaPlayer.PlayerPlayState.PLAYER_STATE_PLAYING)
 						{

@@ -68,6 +68,8 @@ namespace TwitterInAnApp.Tests
             _thread.Start();
 
             Form = Wait.For(() => Application.OpenForms.OfType<TwitterInAnApp>().FirstOrDefault(form => form.IsHandleCreated), 20);
+            // The form is shown from inside its constructor; its message loop starts after it.
+            Invoke(() => { });
         }
 
         public TwitterInAnApp Form { get; private set; }
