@@ -123,8 +123,18 @@ namespace CefSharp
             return Task.Run(() => Fetch(url));
         }
 
+        /// <summary>
+        /// The scripts the page was given, in order; none of them runs.
+        /// </summary>
+        internal List<string> EvaluatedScripts { get; } = new List<string>();
+
         public Task<JavascriptResponse> EvaluateScriptAsync(string script)
         {
+            lock (EvaluatedScripts)
+            {
+                EvaluatedScripts.Add(script);
+            }
+
             return Task.FromResult(new JavascriptResponse { Success = true });
         }
 

@@ -1,5 +1,7 @@
 // Stand-in for CefSharp's WinForms and off-screen browsers, built on the page loader in Browser.cs.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 
@@ -46,6 +48,17 @@ namespace CefSharp.WinForms
         public void Load(string url)
         {
             _page.Load(url);
+        }
+
+        public List<string> EvaluatedScripts
+        {
+            get
+            {
+                lock (_page.EvaluatedScripts)
+                {
+                    return _page.EvaluatedScripts.ToList();
+                }
+            }
         }
 
         /// <summary>

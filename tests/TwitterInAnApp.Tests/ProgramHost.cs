@@ -68,7 +68,9 @@ namespace TwitterInAnApp.Tests
             _thread.Start();
 
             Form = Wait.For(() => Application.OpenForms.OfType<TwitterInAnApp>().FirstOrDefault(form => form.IsHandleCreated), 20);
-            // The form is shown from inside its constructor; its message loop starts after it.
+            // The form is shown from inside its constructor, which sets up the extended alert
+            // near its end.
+            Wait.For(() => Private.Get<ExtendedAlert>(Form, "_extendedAlertWindow"));
             Invoke(() => { });
         }
 

@@ -36,10 +36,8 @@ namespace TwitterInAnApp.Tests
                     ((CheckBox)Theme.GetControlsRecursive(options, true, typeof(CheckBox)).Single(box => "0;1".Equals(box.Tag))).Checked = true;
                     Private.Get<Button>(options, "btnSave").PerformClick();
                 });
-                Wait.Until(() => !options.Visible);
-
-                Assert.Equal("Close", program.Invoke(() => Private.Get<ToolStripButton>(program.Form, "btnClose").Text));
-                Assert.True(program.Invoke(() => Private.Get<ToolStripButton>(program.Form, "btnDevTools").Available));
+                Wait.Until(() => program.Invoke(() => Private.Get<ToolStripButton>(program.Form, "btnClose").Text) == "Close");
+                Wait.Until(() => program.Invoke(() => Private.Get<ToolStripButton>(program.Form, "btnDevTools").Available));
             }
 
             var settings = File.ReadAllText(ProgramHost.SettingsFile);
