@@ -288,7 +288,7 @@ namespace TwitterInAnApp
             {
                 // Example: for /media/abc.jpg:large, the path becomes \media\abc.jpg:large, the
                 // last segment is abc.jpg:large, and cutting at the colon leaves abc.jpg.
-                var fileName = new Uri(imageUrl).PathAndQuery.Replace('/', Path.DirectorySeparatorChar);
+                var fileName = new Uri(imageUrl).PathAndQuery.Replace('/', '\\');
                 fileName = fileName.Substring(fileName.LastIndexOf("\\")).Replace("\\", "");
 
                 if (fileName.Contains(":"))
@@ -300,7 +300,7 @@ namespace TwitterInAnApp
 
                 var userProfileFolder = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
 
-                var fileSaveLoc = string.Format(@"{0}\Pictures\{1}", userProfileFolder, file.Name);
+                var fileSaveLoc = Path.Combine(userProfileFolder, "Pictures", file.Name);
 
                 // A file with the same name is overwritten, and Save picks the format from the
                 // image's raw format, not from the extension.

@@ -158,12 +158,20 @@ namespace TwitterInAnApp.Tests
     {
         private readonly HttpListener _listener = new HttpListener();
 
-        public LocalServer()
+        /// <summary>
+        /// The port of the update and image addresses in the tests' App.config.
+        /// </summary>
+        public const int UpdatePort = 48765;
+
+        public LocalServer(int port = 0)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            if (port == 0)
+            {
+                var probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+            }
 
             Origin = string.Format("http://127.0.0.1:{0}", port);
             _listener.Prefixes.Add(Origin + "/");
