@@ -67,6 +67,12 @@ namespace TwitterInAnApp.Tests
         [Fact]
         public void ANewerVersionIsOfferedDownloadedUnpackedAndStarted()
         {
+            var unpacked = Path.Combine(_downloads, "twitterinanapp_9_1_0");
+            if (Directory.Exists(unpacked))
+            {
+                Directory.Delete(unpacked, true);
+            }
+
             Directory.CreateDirectory(_downloads);
             _server.Files["/update/twitterinanapp_9_1_0.zip"] = UpdatePackage();
             _server.Set("/update/version.json", "{\"version\": \"9.1.0\", \"url\": \"" + _server.Origin + "/update/twitterinanapp_9_1_0.zip\"}");
@@ -85,7 +91,6 @@ namespace TwitterInAnApp.Tests
                 Assert.True(program.WaitForEnd());
             }
 
-            var unpacked = Path.Combine(_downloads, "twitterinanapp_9_1_0");
             Assert.True(File.Exists(Path.Combine(unpacked, "readme.txt")));
             Assert.True(File.Exists(Path.Combine(unpacked, "setup.exe")));
             Assert.False(File.Exists(Path.Combine(_downloads, "outside.txt")));
@@ -194,6 +199,7 @@ namespace TwitterInAnApp.Tests
         {
             var pictures = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Pictures");
             Directory.CreateDirectory(pictures);
+            File.Delete(Path.Combine(pictures, "abc.png"));
             byte[] png;
             using (var image = new Bitmap(3, 2))
             using (var stream = new MemoryStream())
