@@ -2093,6 +2093,8 @@ namespace TwitterInAnApp
 			// txtAutoTags
 			// 
 			resources.ApplyResources(this.txtAutoTags, "txtAutoTags");
+			// Keeps the box its set width where a tool strip sizes text boxes to their text (Mono).
+			this.txtAutoTags.TextBox.MinimumSize = new System.Drawing.Size(this.txtAutoTags.Width, 0);
 			this.txtAutoTags.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 			this.txtAutoTags.CausesValidation = false;
 			this.txtAutoTags.Name = "txtAutoTags";
