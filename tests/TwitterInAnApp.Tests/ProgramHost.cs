@@ -21,6 +21,7 @@ namespace TwitterInAnApp.Tests
     internal sealed class ProgramHost : IDisposable
     {
         private readonly Thread _thread;
+        private Exception _failure;
 
         public static string SettingsFolder
         {
@@ -62,12 +63,27 @@ namespace TwitterInAnApp.Tests
                 typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic)
                     .SetValue(null, invokeControl);
 
-                AppDomain.CurrentDomain.ExecuteAssembly(exe);
+                try
+                {
+                    AppDomain.CurrentDomain.ExecuteAssembly(exe);
+                }
+                catch (Exception exception)
+                {
+                    _failure = exception;
+                }
             });
             _thread.SetApartmentState(ApartmentState.STA);
             _thread.Start();
 
-            Form = Wait.For(() => Application.OpenForms.OfType<TwitterInAnApp>().FirstOrDefault(form => form.IsHandleCreated), 20);
+            Form = Wait.For(() =>
+            {
+                if (_failure != null)
+                {
+                    throw new InvalidOperationException("The program stopped.", _failure);
+                }
+
+                return Application.OpenForms.OfType<TwitterInAnApp>().FirstOrDefault(form => form.IsHandleCreated);
+            }, 20);
             // The form is shown from inside its constructor, which sets up the extended alert
             // near its end.
             Wait.For(() => Private.Get<ExtendedAlert>(Form, "_extendedAlertWindow"));

@@ -55,6 +55,27 @@ namespace TwitterInAnApp.Tests
         }
 
         [Fact]
+        public void TheTrayMenuOpensOptionsAndEscapeClosesWithoutSaving()
+        {
+            using (var program = new ProgramHost())
+            {
+                program.Form.BeginInvoke((Action)(() => Private.Get<ToolStripMenuItem>(program.Form, "mnuSettings").PerformClick()));
+                var options = Wait.For(() => Application.OpenForms.OfType<Options>().FirstOrDefault(form => form.Visible));
+
+                program.Invoke(() =>
+                {
+                    Private.Get<CheckBox>(options, "chkDarkTheme").Checked = true;
+                    var escape = new Message();
+                    Private.Call(options, "ProcessCmdKey", escape, Keys.Escape);
+                });
+
+                Wait.Until(() => !program.Invoke(() => options.Visible));
+                Assert.False(Configuration.EnableDarkTheme);
+                Assert.Contains("EnableDarkTheme=False", File.ReadAllText(ProgramHost.SettingsFile));
+            }
+        }
+
+        [Fact]
         public void ConfigurationReaderKeepsSectionsKeysAndDefaultsAndWritesTheFile()
         {
             ConfigurationReader.ConfigurationReader.SaveSetting("One", "Key", "a=b");
