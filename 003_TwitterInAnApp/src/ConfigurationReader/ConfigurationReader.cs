@@ -74,7 +74,16 @@ namespace ConfigurationReader
         {
             lock (_lock)
             {
-                GetSection(section)[key] = value ?? string.Empty;
+                var values = GetSection(section);
+                string current;
+
+                // Saving every setting at once is common; the file only changes with a value.
+                if (values.TryGetValue(key, out current) && current == (value ?? string.Empty))
+                {
+                    return;
+                }
+
+                values[key] = value ?? string.Empty;
 
                 if (_settingsPath != null)
                 {
