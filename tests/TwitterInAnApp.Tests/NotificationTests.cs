@@ -16,8 +16,7 @@ namespace TwitterInAnApp.Tests
 
         public NotificationTests()
         {
-            ProgramHost.ResetState();
-            Environment.SetEnvironmentVariable("CEFSHARP_STANDIN_ORIGIN", _server.Origin);
+            ProgramHost.ResetState(_server);
             Console.SetOut(TextWriter.Synchronized(_console));
         }
 

@@ -22,8 +22,7 @@ namespace TwitterInAnApp.Tests
 
         public PageTweakTests()
         {
-            ProgramHost.ResetState();
-            Environment.SetEnvironmentVariable("CEFSHARP_STANDIN_ORIGIN", _server.Origin);
+            ProgramHost.ResetState(_server);
             _server.Set("/tweetdeck.twitter.com/", DashboardPage.Page(DashboardPage.Column("Home", "@me", DashboardPage.Articles(55, Time))));
         }
 

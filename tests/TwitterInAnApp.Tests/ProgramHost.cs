@@ -34,10 +34,16 @@ namespace TwitterInAnApp.Tests
         }
 
         /// <summary>
-        /// Back to a first run: no settings file and the program's static state as it starts.
+        /// Back to a first run: no settings file and the program's static state as it starts,
+        /// with the browser stand-in reading the dashboard from the given server, if any.
         /// </summary>
-        public static void ResetState()
+        public static void ResetState(LocalServer dashboardServer = null)
         {
+            if (dashboardServer != null)
+            {
+                Environment.SetEnvironmentVariable("CEFSHARP_STANDIN_ORIGIN", dashboardServer.Origin);
+            }
+
             if (File.Exists(SettingsFile))
             {
                 File.Delete(SettingsFile);

@@ -13,8 +13,7 @@ namespace TwitterInAnApp.Tests
 
         public SettingsTests()
         {
-            ProgramHost.ResetState();
-            Environment.SetEnvironmentVariable("CEFSHARP_STANDIN_ORIGIN", _server.Origin);
+            ProgramHost.ResetState(_server);
         }
 
         [Fact]

@@ -14,9 +14,8 @@ namespace TwitterInAnApp.Tests
 
         public StartTests()
         {
-            ProgramHost.ResetState();
+            ProgramHost.ResetState(_server);
             _server.Set("/tweetdeck.twitter.com/", "<html><body><div class=\"js-app-content\"></div></body></html>");
-            Environment.SetEnvironmentVariable("CEFSHARP_STANDIN_ORIGIN", _server.Origin);
         }
 
         [Fact]

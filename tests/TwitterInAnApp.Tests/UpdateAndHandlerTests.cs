@@ -24,9 +24,8 @@ namespace TwitterInAnApp.Tests
 
         public UpdateAndHandlerTests()
         {
-            ProgramHost.ResetState();
+            ProgramHost.ResetState(_server);
             _server.Files.Clear();
-            Environment.SetEnvironmentVariable("CEFSHARP_STANDIN_ORIGIN", _server.Origin);
             _server.Set("/tweetdeck.twitter.com/", DashboardPage.Page(DashboardPage.Column("Home", "@me")));
             Configuration.ShowMenuConfirmations = false;
         }

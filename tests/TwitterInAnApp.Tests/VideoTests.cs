@@ -18,8 +18,7 @@ namespace TwitterInAnApp.Tests
 
         public VideoTests()
         {
-            ProgramHost.ResetState();
-            Environment.SetEnvironmentVariable("CEFSHARP_STANDIN_ORIGIN", _server.Origin);
+            ProgramHost.ResetState(_server);
             _server.Set("/tweetdeck.twitter.com/", DashboardPage.Page());
             Directory.CreateDirectory(Configuration.GetVideoCachePath());
         }
