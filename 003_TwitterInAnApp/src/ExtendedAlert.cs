@@ -31,6 +31,7 @@ namespace TwitterInAnApp
         {
             FormBorderStyle = FormBorderStyle.None;
             ShowInTaskbar = false;
+            StartPosition = FormStartPosition.Manual;
             Size = new Size(400, 300);
             Text = "New Activity";
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
@@ -129,21 +130,35 @@ namespace TwitterInAnApp.Tests
         {
             using (var program = new ProgramHost())
             {
-                var alert = Private.Get<BasicAlert>(program.Form, "_alertWindow");
                 var screen = program.Invoke(() => Screen.FromControl(program.Form));
                 var isBottom = corner == AnimatingForm.AnimationPosition.BottomLeft;
 
-                program.Invoke(() =>
+                var basic = Private.Get<BasicAlert>(program.Form, "_alertWindow");
+                var extended = Private.Get<ExtendedAlert>(program.Form, "_extendedAlertWindow");
+                var notices = new Dictionary<AnimatingForm, Action>
                 {
-                    alert.AnimationLocation = corner;
-                    alert.AnimateIn();
-                });
-                Wait.Until(() => program.Invoke(() => !alert.IsAnimatingIn));
-                Assert.Equal(isBottom ? screen.WorkingArea.Height - alert.Height : screen.Bounds.Top + 5, program.Invoke(() => alert.Top));
+                    { basic, () => basic.Show(program.Form) },
+                    { extended, () => extended.Show(program.Form, NotificationParser.Notifications) }
+                };
 
-                program.Invoke(() => alert.AnimateOut());
-                Wait.Until(() => program.Invoke(() => !alert.Visible));
-                Assert.Equal(isBottom ? screen.WorkingArea.Height + alert.Height : screen.Bounds.Top - alert.Height, program.Invoke(() => alert.Top));
+                // Each notice is shown for the first time as the program shows it.
+                foreach (var notice in notices)
+                {
+                    var alert = notice.Key;
+
+                    program.Invoke(() =>
+                    {
+                        alert.AnimationLocation = corner;
+                        notice.Value();
+                    });
+                    Wait.Until(() => program.Invoke(() => alert.Visible && !alert.IsAnimatingIn));
+                    Assert.Equal(new System.Drawing.Point(isBottom ? screen.Bounds.Left + 5 : screen.Bounds.Right - alert.Width - 5,
+                        isBottom ? screen.WorkingArea.Height - alert.Height : screen.Bounds.Top + 5), program.Invoke(() => alert.Location));
+
+                    program.Invoke(() => alert.AnimateOut());
+                    Wait.Until(() => program.Invoke(() => !alert.Visible));
+                    Assert.Equal(isBottom ? screen.WorkingArea.Height + alert.Height : screen.Bounds.Top - alert.Height, program.Invoke(() => alert.Top));
+                }
             }
         }
     }
