@@ -164,7 +164,12 @@ namespace TwitterInAnApp
 					SchemeHandlerFactory = new CustomSchemeHandlerFactory()
 				});
 
-				settings.RemoteDebuggingPort = 8088;
+				// The debugging port lets any local process drive the browser, so it is opened only
+				// when the developer tools are turned on.
+				if (Configuration.EnableDevTools)
+				{
+					settings.RemoteDebuggingPort = 8088;
+				}
 				settings.CefCommandLineArgs.Add("disable-gpu", "1");
 				settings.CefCommandLineArgs.Add("allow-running-insecure-content", "1");
 
@@ -281,6 +286,7 @@ namespace TwitterInAnApp
 			catch (Exception exception)
 			{
 				var message = exception;
+				throw;
 			}
 		}
 
@@ -1398,6 +1404,8 @@ namespace TwitterInAnApp
 									{
 										continue;
 									}
+
+									Directory.CreateDirectory(Path.GetDirectoryName(entryPath));
 
 									using (FileStream streamWriter = File.Create(entryPath))
 									{

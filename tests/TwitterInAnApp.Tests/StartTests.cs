@@ -60,6 +60,28 @@ namespace TwitterInAnApp.Tests
             }
         }
 
+        [Fact]
+        public void AStartThatFailsStopsTheProgram()
+        {
+            var cache = Configuration.GetUserBrowserCachePath().TrimEnd('\\');
+            Directory.CreateDirectory(ProgramHost.SettingsFolder);
+            if (Directory.Exists(cache))
+            {
+                Directory.Delete(cache, true);
+            }
+
+            // A file where the browser cache folder belongs: the folder cannot be made.
+            File.WriteAllText(cache, string.Empty);
+            try
+            {
+                Assert.IsType<IOException>(Assert.Throws<InvalidOperationException>(() => new ProgramHost()).InnerException);
+            }
+            finally
+            {
+                File.Delete(cache);
+            }
+        }
+
         public void Dispose()
         {
             _server.Dispose();
