@@ -164,7 +164,7 @@ namespace TwitterInAnApp
                     this.ParseElementForUrl();
                     break;
                 case SaveImage:
-                    this.SaveImageFromUrl(parameters.SourceUrl, true);
+                    this.SaveImageFromUrl(parameters.SourceUrl, true)?.Dispose();
                     break;
                 case CopyImage:
 
@@ -286,9 +286,10 @@ namespace TwitterInAnApp
 
             if (img != null && saveImage)
             {
-                // Example: for /media/abc.jpg:large, the path becomes \media\abc.jpg:large, the
-                // last segment is abc.jpg:large, and cutting at the colon leaves abc.jpg.
-                var fileName = new Uri(imageUrl).PathAndQuery.Replace('/', '\\');
+                // Example: for /media/abc.jpg:large?format=jpg, the path without its query becomes
+                // \media\abc.jpg:large, the last segment is abc.jpg:large, and cutting at the colon
+                // leaves abc.jpg.
+                var fileName = new Uri(imageUrl).AbsolutePath.Replace('/', '\\');
                 fileName = fileName.Substring(fileName.LastIndexOf("\\")).Replace("\\", "");
 
                 if (fileName.Contains(":"))

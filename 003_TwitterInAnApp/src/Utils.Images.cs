@@ -30,10 +30,9 @@ namespace TwitterInAnApp
                 thumbnailScale = wScale;
             }
 
-            // The cast truncates, so a side that falls below one pixel becomes 0 and the Bitmap
-            // constructor throws.
-            int thumbnailWidth = (int)(thumbnailOriginalWidth * thumbnailScale);
-            int thumbnailHeight = (int)(thumbnailOriginalHeight * thumbnailScale);
+            // The cast truncates, so a side that falls below one pixel is kept at one pixel.
+            int thumbnailWidth = Math.Max(1, (int)(thumbnailOriginalWidth * thumbnailScale));
+            int thumbnailHeight = Math.Max(1, (int)(thumbnailOriginalHeight * thumbnailScale));
 
             System.Drawing.Bitmap target = new System.Drawing.Bitmap(thumbnailWidth, thumbnailHeight);
             System.Drawing.Graphics graphic = System.Drawing.Graphics.FromImage(target);
@@ -64,7 +63,7 @@ namespace TwitterInAnApp
             {
                 // Only a drive letter followed by ':' counts as local. Relative and UNC paths take
                 // the web route.
-                isAnLocalFile = imageLocation.Substring(1, 1) == ":";
+                isAnLocalFile = imageLocation.Length > 1 && imageLocation.Substring(1, 1) == ":";
 
                 if (!isAnLocalFile)
                 {
@@ -77,9 +76,13 @@ namespace TwitterInAnApp
 
                     try
                     {
-                        System.Net.WebClient downloadPicture = new System.Net.WebClient();
-                        System.IO.Stream s = downloadPicture.OpenRead(imageLocation);
-                        loadedImage = System.Drawing.Image.FromStream(s);
+                        // The image keeps reading its stream, so the download is held in memory and
+                        // the connection is closed.
+                        using (System.Net.WebClient downloadPicture = new System.Net.WebClient())
+                        {
+                            System.IO.Stream s = new System.IO.MemoryStream(downloadPicture.DownloadData(imageLocation));
+                            loadedImage = System.Drawing.Image.FromStream(s);
+                        }
                     }
                     catch (Exception)
                     {
@@ -120,7 +123,8 @@ namespace TwitterInAnApp
 
             public GifImage(string path)
             {
-                gifImage = System.Drawing.Image.FromFile(path);
+                // Read from memory, so the file is not locked while the image lives.
+                gifImage = System.Drawing.Image.FromStream(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(path)));
                 dimension = new System.Drawing.Imaging.FrameDimension(gifImage.FrameDimensionsList[0]);
                 frameCount = gifImage.GetFrameCount(dimension);
             }

@@ -51,7 +51,7 @@ namespace TwitterInAnApp.Tests
             {
                 using (var zip = new ZipOutputStream(package))
                 {
-                    foreach (var entry in new[] { "setup.exe", "readme.txt", "../outside.txt" })
+                    foreach (var entry in new[] { "setup.exe", "readme.txt", "docs/notes/guide.txt", "../outside.txt" })
                     {
                         zip.PutNextEntry(new ZipEntry(entry));
                         var content = entry == "setup.exe" ? File.ReadAllBytes(Path.Combine(folder, "setup.exe")) : new byte[] { 65 };
@@ -91,6 +91,7 @@ namespace TwitterInAnApp.Tests
             }
 
             Assert.True(File.Exists(Path.Combine(unpacked, "readme.txt")));
+            Assert.True(File.Exists(Path.Combine(unpacked, "docs", "notes", "guide.txt")));
             Assert.True(File.Exists(Path.Combine(unpacked, "setup.exe")));
             Assert.False(File.Exists(Path.Combine(_downloads, "outside.txt")));
         }
@@ -199,6 +200,7 @@ namespace TwitterInAnApp.Tests
             var pictures = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Pictures");
             Directory.CreateDirectory(pictures);
             File.Delete(Path.Combine(pictures, "abc.png"));
+            File.Delete(Path.Combine(pictures, "def.png"));
             byte[] png;
             using (var image = new Bitmap(3, 2))
             using (var stream = new MemoryStream())
@@ -217,6 +219,11 @@ namespace TwitterInAnApp.Tests
 
                 program.Invoke(() => menu.OnContextMenuCommand(null, null, null, image, (CefMenuCommand)26512, CefEventFlags.None));
                 Assert.Equal(new Size(3, 2), Image.FromFile(Path.Combine(pictures, "abc.png")).Size);
+
+                media.Files["/media/def.png"] = png;
+                var queried = new MenuParameters { SourceUrl = media.Origin + "/media/def.png?format=png", HasImageContents = true };
+                program.Invoke(() => menu.OnContextMenuCommand(null, null, null, queried, (CefMenuCommand)26512, CefEventFlags.None));
+                Assert.True(File.Exists(Path.Combine(pictures, "def.png")));
 
                 program.Invoke(() => menu.OnContextMenuCommand(null, null, null, image, (CefMenuCommand)26503, CefEventFlags.None));
                 Assert.True(program.Invoke(() => Clipboard.ContainsImage()));
