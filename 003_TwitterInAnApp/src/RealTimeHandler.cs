@@ -55,9 +55,9 @@ namespace TwitterInAnApp
 			VideoAnalyzer.Add(tweetId.ToString(), videoUrl, false, false);
 		}
 
-		private void TrackVideo(object tweetId, string videoUrl, bool displayAfterTracking)
+		private void TrackVideo(object tweetId, string videoUrl, bool displayAfterTracking, bool displayInBrowser = false)
 		{
-			VideoAnalyzer.Add(tweetId.ToString(), videoUrl, displayAfterTracking, false);
+			VideoAnalyzer.Add(tweetId.ToString(), videoUrl, displayAfterTracking, displayInBrowser);
 		}
 
 		public string GetThemeColor(ThemeColorType type, string elementItem, string columnHtml)
@@ -200,7 +200,7 @@ namespace TwitterInAnApp
 			}
 			else
 			{
-				this.TrackVideo(tweetId, videoUrl, true);
+				this.TrackVideo(tweetId, videoUrl, true, true);
 			}
 		}
 
@@ -278,7 +278,7 @@ namespace TwitterInAnApp
 					else
 					{
 						VideoAnalyzer.VideoAnalysisComplete(instance, key, null);
-						VideoAnalyzer.TrackingQueue.Remove(key);
+						VideoAnalyzer.TrackingQueue.TryRemove(key, out _);
 					}
 				}
 			}

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using CefSharp;
 using OffScreenBrowser;
 
@@ -15,7 +16,8 @@ namespace TwitterInAnApp
     /// </summary>
     public static class VideoAnalyzer
     {
-        internal static readonly Dictionary<string, VideoTracker> TrackingQueue = new Dictionary<string, VideoTracker>();
+        // Written from pool threads and the UI thread alike.
+        internal static readonly ConcurrentDictionary<string, VideoTracker> TrackingQueue = new ConcurrentDictionary<string, VideoTracker>();
 
         /// <summary>
         /// Shuts down the tracker's off-screen browser, if any, before dropping the entry.
@@ -31,9 +33,9 @@ namespace TwitterInAnApp
                 }
             }
 
-            // Dictionary.Remove on an absent key just returns false, so this is harmless when the
-            // key was never tracked.
-            TrackingQueue.Remove(videoKey);
+            // TryRemove on an absent key just returns false, so this is harmless when the key was
+            // never tracked.
+            TrackingQueue.TryRemove(videoKey, out _);
         }
 
         public static void CheckVideoCache()
@@ -71,16 +73,17 @@ namespace TwitterInAnApp
                         // later. Any other link is taken to be the video itself.
                         if (isVideoHost && Configuration.PreParseVideoURLs && !displayAfterTracking)
                         {
-                            TrackingQueue.Add(tweetId, new VideoTracker()
+                            TrackingQueue.TryAdd(tweetId, new VideoTracker()
                             {
                                 SourceURL = finalUrl,
                                 Instance = new Browser(finalUrl, tweetId, GetVideoAnalysisResult, BrowserShutdown),
-                                AnalysisStartTime = DateTime.Now
+                                AnalysisStartTime = DateTime.Now,
+                                ShowInBrowser = displayInBrowser
                             });
                         }
                         else if (isVideoHost && !Configuration.PreParseVideoURLs && !displayAfterTracking)
                         {
-                            TrackingQueue.Add(tweetId, new VideoTracker()
+                            TrackingQueue.TryAdd(tweetId, new VideoTracker()
                             {
                                 SourceURL = finalUrl,
                                 Instance = null,
@@ -90,7 +93,7 @@ namespace TwitterInAnApp
                         }
                         else
                         {
-                            TrackingQueue.Add(tweetId, new VideoTracker()
+                            TrackingQueue.TryAdd(tweetId, new VideoTracker()
                             {
                                 SourceURL = finalUrl,
                                 Instance = null,
@@ -110,6 +113,11 @@ namespace TwitterInAnApp
 
         private static void BrowserShutdown(Browser instance)
         {
+            foreach (var tracker in TrackingQueue.Values.Where(tracker => tracker.Instance == instance))
+            {
+                tracker.Instance = null;
+            }
+
             instance = null;
         }
 
@@ -118,16 +126,16 @@ namespace TwitterInAnApp
             if (TrackingQueue.ContainsKey(videoKey))
             {
                 // IsProcessing keeps a second request for the same key from starting another
-                // download while one is in flight. Only the success path below clears it.
+                // download while one is in flight. The continuation below clears it.
                 if (!TrackingQueue[videoKey].IsProcessing)
                 {
                     TrackingQueue[videoKey].IsProcessing = true;
                     var cachePath = Configuration.GetVideoCachePath();
                     TrackingQueue[videoKey].SourcePlaylistURL = TrackingQueue[videoKey].Result.VideoUrls.First();
-                    // The cache file name is the text after the last '/' of the URL. For a URL
-                    // ending in "/clip/video.m3u8" the file is cachePath + "video.m3u8", so two
-                    // sources with the same last segment share a file.
-                    var filename = $"{cachePath}{TrackingQueue[videoKey].Result.VideoUrls.First().Substring((TrackingQueue[videoKey].Result.VideoUrls.First().LastIndexOf("/") + 1))}";
+                    // The cache file name is the file name of the URL's path, without its query.
+                    // For a URL ending in "/clip/video.m3u8?tag=1" the file is cachePath +
+                    // "video.m3u8", so two sources with the same last segment share a file.
+                    var filename = $"{cachePath}{Path.GetFileName(new Uri(TrackingQueue[videoKey].Result.VideoUrls.First()).AbsolutePath)}";
                     var task = DownloadFile(TrackingQueue[videoKey].Result.VideoUrls.First(), filename);
                     // The continuation is async, so ContinueWith returns once the first await is
                     // reached. The callback runs after the playlist has been extracted.
@@ -138,7 +146,7 @@ namespace TwitterInAnApp
                             if (taskResult.Result.ToLower().EndsWith("m3u8"))
                             {
                                 var url = new Uri(TrackingQueue[videoKey].Result.VideoUrls.First());
-                                var baseUrl = url.AbsoluteUri.Replace(url.AbsolutePath, "");
+                                var baseUrl = url.GetLeftPart(UriPartial.Authority);
                                 var extractor = new VideoExtractors.M3U8Extractor();
                                 extractor.BaseUrl = baseUrl;
                                 var playlistUrls = await extractor.GetVideoUrls(baseUrl, taskResult.Result);
@@ -155,6 +163,10 @@ namespace TwitterInAnApp
                                 analysisCompleteCallback(browser, videoKey, TrackingQueue[videoKey].Result);
                             }
                         }
+                        else
+                        {
+                            TrackingQueue[videoKey].IsProcessing = false;
+                        }
                     }, TaskContinuationOptions.ExecuteSynchronously);
                 }
             }
@@ -168,7 +180,7 @@ namespace TwitterInAnApp
                 {
                     TrackingQueue[videoKey].IsProcessing = true;
                     var cachePath = Configuration.GetVideoCachePath();
-                    var filename = $"{cachePath}{TrackingQueue[videoKey].Result.VideoUrls.First().Substring((TrackingQueue[videoKey].Result.VideoUrls.First().LastIndexOf("/") + 1))}";
+                    var filename = $"{cachePath}{Path.GetFileName(new Uri(TrackingQueue[videoKey].Result.VideoUrls.First()).AbsolutePath)}";
                     var task = DownloadFile(TrackingQueue[videoKey].Result.VideoUrls.First(), filename);
                     task.ContinueWith(async taskResult =>
                     {
@@ -177,7 +189,7 @@ namespace TwitterInAnApp
                             if (taskResult.Result.ToLower().EndsWith("m3u8"))
                             {
                                 var url = new Uri(TrackingQueue[videoKey].Result.VideoUrls.First());
-                                var baseUrl = url.AbsoluteUri.Replace(url.AbsolutePath, "");
+                                var baseUrl = url.GetLeftPart(UriPartial.Authority);
                                 var extractor = new VideoExtractors.M3U8Extractor();
                                 extractor.BaseUrl = baseUrl;
                                 var playlistUrls = await extractor.GetVideoUrls(baseUrl, taskResult.Result);
@@ -193,6 +205,10 @@ namespace TwitterInAnApp
                             {
                                 analysisCompleteCallback(browser, videoKey, TrackingQueue[videoKey].Result);
                             }
+                        }
+                        else
+                        {
+                            TrackingQueue[videoKey].IsProcessing = false;
                         }
                     }, TaskContinuationOptions.ExecuteSynchronously);
                 }
@@ -319,7 +335,7 @@ namespace TwitterInAnApp
                     {
                         var frame = browser.GetBrowser().GetFrame(name);
                         // Looking up a key that has since been removed throws. The catch below
-                        // swallows it, and polling for that key then stops.
+                        // shuts the off-screen browser down, and polling for that key then stops.
                         var taskContinuation = IsVideoFrameRenderedCorrectly(frame, TrackingQueue[key]);
                         tasks.Add(taskContinuation);
                     }
@@ -342,6 +358,10 @@ namespace TwitterInAnApp
                 }
                 catch (Exception)
                 {
+                    if (offscreenBrowser != null)
+                    {
+                        offscreenBrowser.Shutdown();
+                    }
                 }
             }
         }
@@ -370,7 +390,7 @@ namespace TwitterInAnApp
                         // A null result goes to the else branch of VideoAnalysisComplete, which
                         // stores null and shuts the browser down before the entry is removed.
                         VideoAnalysisComplete(instance, key, null);
-                        TrackingQueue.Remove(key);
+                        TrackingQueue.TryRemove(key, out _);
                     }
                 }
             }
@@ -410,13 +430,13 @@ namespace TwitterInAnApp
         }
 
         /// <summary>
-        /// Unlike the expiry path, this drops the entry without shutting down its browser.
+        /// Like the expiry path, this shuts down the entry's browser before dropping the entry.
         /// </summary>
         public static void Remove(string tweetId)
         {
             if (TrackingQueue.ContainsKey(tweetId))
             {
-                TrackingQueue.Remove(tweetId);
+                ClearupTrackQueueItem(tweetId);
             }
         }
     }

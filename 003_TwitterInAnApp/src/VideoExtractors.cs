@@ -31,10 +31,10 @@ namespace TwitterInAnApp
     string cacheFolder = Configuration.GetVideoCachePath();
 
     string downloadedFile = string.Empty;
-    // The cache name is the last path segment only, so two playlists with the same file name
-    // overwrite each other in the cache.
+    // The cache name is the file name of the URL's path only, without its query, so two
+    // playlists with the same file name overwrite each other in the cache.
     string targetFilename = string.Format("{0}{1}",
-     cacheFolder, m3u8FileLocation.Substring(m3u8FileLocation.LastIndexOf("/") + 1));
+     cacheFolder, Path.GetFileName(new Uri(baseUrl + m3u8FileLocation).AbsolutePath));
 
     await VideoAnalyzer.DownloadFile(baseUrl + m3u8FileLocation, targetFilename)
      .ContinueWith(taskResult =>
@@ -105,7 +105,7 @@ namespace TwitterInAnApp
 
             /// <summary>
             /// Opens a local playlist file that has already been downloaded; baseUrl is passed to
-            /// the parser and prefixed to each segment URI. The reader is left open if parsing
+            /// the parser and prefixed to each segment URI. The reader is closed even if parsing
             /// throws.
             /// </summary>
             private List<string> GetFilesFromM3U8(string baseUrl, string downloadedM3U8FileLocation,
@@ -114,6 +114,8 @@ namespace TwitterInAnApp
     List<string> urls = new List<string>();
 
     System.IO.TextReader reader = new System.IO.StreamReader(downloadedM3U8FileLocation);
+    try
+    {
     if (reader != null)
     {
      M3U8Parser parser = new M3U8Parser();
@@ -146,7 +148,11 @@ namespace TwitterInAnApp
       }
      }
     }
+    }
+    finally
+    {
     reader.Close();
+    }
 
     return urls;
             }
@@ -170,9 +176,9 @@ namespace TwitterInAnApp
                     HtmlNode currNode = divs.FirstOrDefault();
                     HtmlNode mediaPlayer = currNode.Descendants("video").FirstOrDefault();
 
-                    if(mediaPlayer != null)
+                    // A video element without a src attribute gives no address.
+                    if(mediaPlayer != null && mediaPlayer.Attributes["src"] != null)
                     {
-                        // Throws if the video element has no src attribute.
                         targetUrl = mediaPlayer.Attributes["src"].Value;
                     }
                 }
@@ -235,7 +241,7 @@ namespace TwitterInAnApp
                         // A video element's src, when one exists, replaces the URL taken from
                         // data-config.
                         HtmlNode mediaPlayer = currNode.Descendants("video").FirstOrDefault();
-                        if (mediaPlayer != null)
+                        if (mediaPlayer != null && mediaPlayer.Attributes["src"] != null)
                         {
                             targetUrl = mediaPlayer.Attributes["src"].Value;
                         }
@@ -267,7 +273,12 @@ namespace TwitterInAnApp
 
                         int idxSolidusQuestionMark = firstPass.IndexOf("?");
 
-                        // A URL with no "?" is dropped entirely and the empty string is returned.
+                        // A URL with no "?" ends at its closing quote.
+                        if (idxSolidusQuestionMark == -1)
+                        {
+                            idxSolidusQuestionMark = firstPass.IndexOf("\"");
+                        }
+
                         if(idxSolidusQuestionMark > -1)
                         {
                             firstPass = firstPass.Substring(0, idxSolidusQuestionMark);
@@ -290,16 +301,17 @@ namespace TwitterInAnApp
                 string targetUrl = string.Empty;
 
                 int startOfVideoInUrl = pageSource.IndexOf("og:video:url");
-                // When "og:video:url" is absent, the search starts at index 0 and can match an
-                // unrelated "http" earlier in the page; if that also fails, Substring throws and
-                // the empty string is returned.
+                // When "og:video:url" is absent, the empty string is returned.
                 int indexOfFullUrl = pageSource.IndexOf("\"http", startOfVideoInUrl + 1);
                 int indexOfLastQuote = pageSource.IndexOf("\"", indexOfFullUrl + 1) - 1;
                 try
                 {
                     // Skips the opening quote; the length stops one character before the closing
                     // quote, so the quotes are excluded.
-                    targetUrl = pageSource.Substring(indexOfFullUrl + 1, indexOfLastQuote - indexOfFullUrl);
+                    if (startOfVideoInUrl > -1)
+                    {
+                        targetUrl = pageSource.Substring(indexOfFullUrl + 1, indexOfLastQuote - indexOfFullUrl);
+                    }
                 }
                 catch (Exception e)
                 {

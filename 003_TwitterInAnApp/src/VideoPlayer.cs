@@ -92,6 +92,9 @@ namespace TwitterInAnApp
             int nWidthEllipse, // width of ellipse
             int nHeightEllipse // height of ellipse
         );
+
+        [DllImport("Gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
         #endregion
 
         #region Transitions
@@ -125,8 +128,9 @@ namespace TwitterInAnApp
         }
 
         /// <summary>
-        /// Can be called again while the pop-up is visible: the player and playlist are rebuilt,
-        /// but the window is not moved and the slide-in is not restarted.
+        /// Can be called again while the pop-up is visible: the player and playlist are rebuilt
+        /// and play at once when the slide-in has finished, but the window is not moved and the
+        /// slide-in is not restarted.
         /// </summary>
         public async void Show(Form parentWindow, List<string> videoURLs)
         {
@@ -152,9 +156,7 @@ namespace TwitterInAnApp
 
             foreach (var url in videoURLs)
             {
-                // Every clip is rewritten from https to http before playback, so the player only
-                // ever receives http URLs.
-                _currentUrls.Add(url.Replace("https:", "http:"));
+                _currentUrls.Add(url);
             }
 
             // With an empty list the source label keeps its previous text.
@@ -164,8 +166,11 @@ namespace TwitterInAnApp
             }
 
             // Clips the form to a rectangle with corners of radius 10 (20 px ellipse). It uses the
-            // size at this moment, so a later resize leaves the old shape in place.
-            this.Region = Region.FromHrgn(CreateRoundRectRgn(0, 0, Width, Height, 20, 20));
+            // size at this moment, so a later resize leaves the old shape in place. FromHrgn copies
+            // the native region, so its handle is deleted after.
+            IntPtr regionHandle = CreateRoundRectRgn(0, 0, Width, Height, 20, 20);
+            this.Region = Region.FromHrgn(regionHandle);
+            DeleteObject(regionHandle);
 
             // Create the WPF Media Player and add it to the WinHost
             wpfPlayer1 = new WPFIntegratedControls.WpfPlayer();
@@ -174,7 +179,7 @@ namespace TwitterInAnApp
             wpfPlayer1.InitializeComponent();
             wpfPlayer1.EnableLooping = Configuration.LoopVideos;
             wpfPlayer1.Playlist = _currentUrls;
-            // Playback does not start here; it starts in ShowVideo once the slide-in has finished.
+            // Playback starts in ShowVideo once the slide-in has finished.
             wpfPlayer1.OnAllMediaEnded += PlayerOnMediaEnded;
 
             if (!this.Visible)
@@ -182,6 +187,10 @@ namespace TwitterInAnApp
                 this.Show();
                 // The first tick of this timer starts AnimateIn.
                 _animationTimer.Start();
+            }
+            else if (_currentAnimation == null)
+            {
+                ShowVideo();
             }
         }
 
@@ -225,14 +234,18 @@ namespace TwitterInAnApp
 
         /// <summary>
         /// Arms the timer for 3 seconds so that its next tick puts the state back to NotStarted,
-        /// then starts playback once the window is in place.
+        /// then starts playback once the window is in place, unless Close was pressed meanwhile.
         /// </summary>
         private void AnimationInComplete(object sender, Transitions.Transition.Args args)
         {
             _currentAnimation = null;
             _animationTimer.Interval = 3000;
             _animationTimer.Start();
-            ShowVideo();
+
+            if (!_closing)
+            {
+                ShowVideo();
+            }
         }
 
         /// <summary>

@@ -20,6 +20,11 @@ namespace TwitterInAnApp.Tests
         {
             ProgramHost.ResetState(_server);
             _server.Set("/tweetdeck.twitter.com/", DashboardPage.Page());
+            if (Directory.Exists(Configuration.GetVideoCachePath()))
+            {
+                Directory.Delete(Configuration.GetVideoCachePath(), true);
+            }
+
             Directory.CreateDirectory(Configuration.GetVideoCachePath());
         }
 
@@ -56,12 +61,15 @@ namespace TwitterInAnApp.Tests
 
             Assert.Equal("https://v/a.mp4", Extract(new VideoExtractors.DefaultExtractor(), "<div class=\"video-display\"><video src=\"https://v/a.mp4\"></video></div>"));
             Assert.Equal(string.Empty, Extract(new VideoExtractors.DefaultExtractor(), "<div class=\"video-display\"></div>"));
+            Assert.Equal(string.Empty, Extract(new VideoExtractors.DefaultExtractor(), "<div class=\"video-display\"><video><source src=\"https://v/a.mp4\"></video></div>"));
             Assert.Equal("https://v/b.mp4", Extract(new VideoExtractors.TwImgExtractor(),
                 "<div class=\"player-container\" data-config=\"{&quot;video_url&quot;:&quot;https:\\/\\/v\\/b.mp4&quot;}\"></div>"));
             Assert.Equal("https://v/c.mp4", Extract(new VideoExtractors.TwImgExtractor(),
                 "<div class=\"player-container\" data-config=\"{}\"><video src=\"https://v/c.mp4\"></video></div>"));
+            Assert.Equal("https://v/b.mp4", Extract(new VideoExtractors.TwImgExtractor(),
+                "<div class=\"player-container\" data-config=\"{&quot;video_url&quot;:&quot;https:\\/\\/v\\/b.mp4&quot;}\"><video></video></div>"));
             Assert.Equal("https://v/d.mp4", Extract(new VideoExtractors.VineExtractor(), "{\"videoUrl\":\"https:\\/\\/v\\/d.mp4?versionId=1\",\"x\":1}"));
-            Assert.Equal(string.Empty, Extract(new VideoExtractors.VineExtractor(), "{\"videoUrl\":\"https://v/d.mp4\",\"x\":1}"));
+            Assert.Equal("https://v/d.mp4", Extract(new VideoExtractors.VineExtractor(), "{\"videoUrl\":\"https://v/d.mp4\",\"x\":1}"));
             Assert.Equal(_server.Origin + "/video/clip.mp4", Extract(new VideoExtractors.TDotCo(), VideoPage(string.Empty)));
             Assert.Equal(string.Empty, Extract(new VideoExtractors.TDotCo(), "no address here"));
         }
@@ -69,12 +77,12 @@ namespace TwitterInAnApp.Tests
         [Fact]
         public void NestedPlaylistsAreFollowedToTheirSegments()
         {
-            _server.Set("/hls/master.m3u8", "#EXTM3U\n#EXT-X-STREAM-INF:BANDWIDTH=1\n/hls/low/variant.m3u8\n");
+            _server.Set("/hls/master.m3u8", "#EXTM3U\n#EXT-X-STREAM-INF:BANDWIDTH=1\n/hls/low/variant.m3u8?tag=1\n");
             _server.Set("/hls/low/variant.m3u8", "#EXTM3U\n#EXTINF:3,\n/hls/low/seg1.ts\n\n#EXTINF:3,\n/hls/low/seg2.ts\n#EXT-X-ENDLIST\n");
             VideoAnalyzer.TrackingQueue["77"] = new VideoAnalyzer.VideoTracker
             {
                 AnalysisStartTime = DateTime.Now,
-                Result = new VideoAnalyzer.VideoAnalysisResult { SourceWasFound = true, VideoUrls = new List<string> { _server.Origin + "/hls/master.m3u8" } }
+                Result = new VideoAnalyzer.VideoAnalysisResult { SourceWasFound = true, VideoUrls = new List<string> { _server.Origin + "/hls/master.m3u8?tag=1" } }
             };
             List<string> reported = null;
 
@@ -82,7 +90,8 @@ namespace TwitterInAnApp.Tests
 
             Wait.Until(() => reported != null);
             Assert.Equal(new[] { _server.Origin + "/hls/low/seg1.ts", _server.Origin + "/hls/low/seg2.ts" }, reported);
-            Assert.Equal(_server.Origin + "/hls/master.m3u8", VideoAnalyzer.TrackingQueue["77"].SourcePlaylistURL);
+            Assert.Equal(_server.Origin + "/hls/master.m3u8?tag=1", VideoAnalyzer.TrackingQueue["77"].SourcePlaylistURL);
+            Assert.True(File.Exists(Path.Combine(Configuration.GetVideoCachePath(), "master.m3u8")));
             Assert.True(File.Exists(Path.Combine(Configuration.GetVideoCachePath(), "variant.m3u8")));
         }
 
@@ -131,6 +140,12 @@ namespace TwitterInAnApp.Tests
 
             Assert.Null(Record.Exception(() => handler.ShowInBrowser("1", null)));
             Assert.True(VideoAnalyzer.TrackingQueue["1"].ShowInBrowser);
+
+            // A post that is not tracked yet is tracked to be shown in the browser.
+            _server.Set("/video/untracked.mp4", "video");
+            handler.ShowInBrowser("3", _server.Origin + "/video/untracked.mp4");
+            Wait.Until(() => VideoAnalyzer.TrackingQueue.ContainsKey("3"));
+            Assert.True(VideoAnalyzer.TrackingQueue["3"].ShowInBrowser);
 
             // This machine has no program that opens web addresses, so Process.Start reports that.
             var started = Record.Exception(() => handler.ShowInBrowser("2", null));
