@@ -36,7 +36,7 @@ namespace WPFIntegratedControls
         /// Null and -1 until Play() runs; SwitchSource and BufferNextVideo need Play() to have set
         /// them first.
         /// </summary>
-        MediaElement _activePlayer = null;
+        VideoElement _activePlayer = null;
         int _currentIndex = -1;
         int _currentMediaRetryAttempts = 0;
         string _lastFailedMedia = string.Empty;

@@ -15,6 +15,10 @@ namespace OffScreenBrowser
         private IWebBrowser _browser;
         private string _browserKey = string.Empty;
         private Timer _lifespanTimer = new Timer();
+        // The load runs on a pool thread and the timeout on a timer thread: both go through this
+        // lock to reach _browser.
+        private readonly object _browserLock = new object();
+        private bool _isShutdown = false;
 
         public Browser(string offscreenUrl, string browserKey, BrowserLoaded onBrowserLoaded, CloseBrowser onShutdown)
         {
@@ -30,7 +34,7 @@ namespace OffScreenBrowser
             _lifespanTimer.Start();
 
             // Loading runs on a pool thread, so the constructor returns before _browser is set; a
-            // Shutdown called early finds it null and disposes nothing.
+            // Shutdown called early keeps the load from making a browser at all.
             Task.Run(() => { LoadUrl(offscreenUrl); });
         }
 
@@ -58,9 +62,17 @@ namespace OffScreenBrowser
 
             var requestContext = new RequestContext(new RequestContextSettings());
 
-            _browser = new ChromiumWebBrowser(offscreenUrl, browserSettings, requestContext, true);
+            lock (_browserLock)
+            {
+                if (_isShutdown)
+                {
+                    return;
+                }
 
-            _browser.LoadingStateChanged += BrowserOnLoadingStateChanged;
+                _browser = new ChromiumWebBrowser(offscreenUrl, browserSettings, requestContext, true);
+
+                _browser.LoadingStateChanged += BrowserOnLoadingStateChanged;
+            }
         }
 
         private void BrowserOnLoadingStateChanged(object sender, LoadingStateChangedEventArgs loadingStateChangedEventArgs)
@@ -69,21 +81,35 @@ namespace OffScreenBrowser
             // stops the timer, so later reloads and the timeout stay silent.
             if (!loadingStateChangedEventArgs.IsLoading)
             {
-                _browser.LoadingStateChanged -= BrowserOnLoadingStateChanged;
-                _lifespanTimer.Stop();
-                // OnBrowserLoaded is invoked without a null check, so a null callback throws here.
-                OnBrowserLoaded(this, _browser, _browserKey);
+                lock (_browserLock)
+                {
+                    // A browser shut down meanwhile is not handed on.
+                    if (_browser == null)
+                    {
+                        return;
+                    }
+
+                    _browser.LoadingStateChanged -= BrowserOnLoadingStateChanged;
+                    _lifespanTimer.Stop();
+                    // OnBrowserLoaded is invoked without a null check, so a null callback throws here.
+                    OnBrowserLoaded(this, _browser, _browserKey);
+                }
             }
         }
 
         public void Shutdown()
         {
-            if (_browser != null)
+            lock (_browserLock)
             {
-                _browser.Dispose();
-            }
+                _isShutdown = true;
 
-            _browser = null;
+                if (_browser != null)
+                {
+                    _browser.Dispose();
+                }
+
+                _browser = null;
+            }
 
             if (OnShutdown != null)
             {
