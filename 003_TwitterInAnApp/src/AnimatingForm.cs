@@ -65,6 +65,9 @@ namespace TwitterInAnApp
             int nHeightEllipse // height of ellipse
         );
 
+        [DllImport("Gdi32.dll", EntryPoint = "DeleteObject")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         /// <summary>
         /// Used only to pick the screen the notice appears on; the rounded-rectangle and
         /// BeginInvoke paths need it to be non-null.
@@ -231,11 +234,11 @@ namespace TwitterInAnApp
 
         private void MoveWindow()
         {
-            // Destination X and Y are working-area sizes, not coordinates, so the off-screen
-            // positions assume the screen origin is at 0,0.
+            // Destination X and Y are the working area's right and bottom edges, so the
+            // positions hold on a screen whose origin is not at 0,0.
             Screen currentScreen = Screen.FromControl(_parentWindow);
-            int destinationX = currentScreen.WorkingArea.Width;
-            int destinationY = currentScreen.WorkingArea.Height;
+            int destinationX = currentScreen.WorkingArea.Right;
+            int destinationY = currentScreen.WorkingArea.Bottom;
 
             // A visible, idle window is placed at its resting corner, with a 5 px gap from the
             // edges.
@@ -342,7 +345,7 @@ namespace TwitterInAnApp
                     _animationLocation == AnimationPosition.BottomLeft)
                 {
                     // Only Top is animated; Left stays where MoveWindow put it.
-                    _currentAnimation.add(this, "Top", currentScreen.WorkingArea.Height - Height);
+                    _currentAnimation.add(this, "Top", currentScreen.WorkingArea.Bottom - Height);
                 }
                 else if (_animationLocation == AnimationPosition.TopRight ||
                     _animationLocation == AnimationPosition.TopLeft)
@@ -381,7 +384,7 @@ namespace TwitterInAnApp
                 {
                     // Target is one full height below the working area, matching the hidden
                     // position set in MoveWindow.
-                    _currentAnimation.add(this, "Top", currentScreen.WorkingArea.Height + Height);
+                    _currentAnimation.add(this, "Top", currentScreen.WorkingArea.Bottom + Height);
                 }
                 else if (_animationLocation == AnimationPosition.TopRight ||
                     _animationLocation == AnimationPosition.TopLeft)
@@ -423,8 +426,11 @@ namespace TwitterInAnApp
                     try
                     {
                         // The 20 by 20 ellipse rounds each corner; the region is rebuilt after
-                        // every resize because it is fixed to the old size.
-                        Region = Region.FromHrgn(CreateRoundRectRgn(0, 0, Width, Height, 20, 20));
+                        // every resize because it is fixed to the old size. FromHrgn copies the
+                        // native region, so its handle is deleted after.
+                        IntPtr regionHandle = CreateRoundRectRgn(0, 0, Width, Height, 20, 20);
+                        Region = Region.FromHrgn(regionHandle);
+                        DeleteObject(regionHandle);
                     }
                     catch (Exception)
                     {

@@ -117,11 +117,11 @@ namespace TwitterInAnApp
                     currentScreen = Screen.FromControl(_parentWindow);
                 }
 
-                int destinationX = currentScreen.WorkingArea.Width;
-                int destinationY = currentScreen.WorkingArea.Height;
+                int destinationX = currentScreen.WorkingArea.Right;
+                int destinationY = currentScreen.WorkingArea.Bottom;
 
-                // Top is set to the working-area height, which puts the window just below the
-                // bottom of the screen.
+                // Top is set to the working area's bottom edge, which puts the window just below
+                // the bottom of the screen.
                 Top = destinationY;
                 Left = destinationX - Width - 20;
             }
@@ -294,6 +294,8 @@ namespace TwitterInAnApp
             messageLabel.Height = messageSize.Height;
             messageLabel.Text = text;
             messageLabel.Font = font;
+            // A label does not own its font, so the font goes with the label.
+            messageLabel.Disposed += (sender, e) => font.Dispose();
             messageLabel.Padding = new Padding(0, 0, 0, 0);
             messageLabel.Margin = new Padding(0, 3, 0, 0);
             messageLabel.TextAlign = textAlign;

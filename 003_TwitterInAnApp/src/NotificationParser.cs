@@ -36,8 +36,7 @@ namespace TwitterInAnApp
 
         /// <summary>
         /// Returns true when at least one enabled column produced new items, which are appended to
-        /// that column's list. Every section must carry a class attribute, or the Value lookup
-        /// throws.
+        /// that column's list. Sections without a class attribute are passed over.
         /// </summary>
         public static bool HasNewTwitterNotifications(string pageSource, ref bool startupCheck,
             bool testNotifications = false)
@@ -46,7 +45,7 @@ namespace TwitterInAnApp
             var htmlDoc = new HtmlDocument();
             htmlDoc.LoadHtml(pageSource);
             var notificationColumns = htmlDoc.DocumentNode.Descendants("section")
-                .Where(section => section.Attributes["class"].Value.ToLower().Contains("js-column")).ToList();
+                .Where(section => section.Attributes["class"] != null && section.Attributes["class"].Value.ToLower().Contains("js-column")).ToList();
             var notificationCount = Notifications.Count;
             if (notificationColumns != null)
             {
@@ -236,9 +235,9 @@ namespace TwitterInAnApp
                     columnHeader = $"{columnName} ({function})";
                     lastKey = columnConfiguration.LastDataKey;
                     lastTimestamp = columnConfiguration.LastTimestamp;
-                    // Each article must have a data-key attribute, or the Value lookup throws.
+                    // Articles without a data-key attribute are passed over.
                     var articles = interactionContainer.Descendants("article").Where(article =>
-                        !string.IsNullOrEmpty(article.Attributes["data-key"].Value));
+                        article.Attributes["data-key"] != null && !string.IsNullOrEmpty(article.Attributes["data-key"].Value));
                     columnConfiguration.ArticleCount = articles.Count();
                     if (articles.Any())
                     {

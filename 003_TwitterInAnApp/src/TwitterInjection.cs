@@ -80,9 +80,10 @@ namespace TwitterInAnApp
             // Gives the script its lowercased name, so its "twiap_" marker matches the one the
             // ejector looks for.
             scriptText = scriptText.Replace("[[0]]", scriptName.ToLower());
-            // The script goes into a single-quoted JavaScript string literal, so CRLF line breaks
-            // are flattened to spaces to keep that literal on one line.
+            // The script goes into a single-quoted JavaScript string literal, so CRLF and LF line
+            // breaks are flattened to spaces to keep that literal on one line.
             scriptText = scriptText.Replace("\r\n", " ");
+            scriptText = scriptText.Replace("\n", " ");
             scriptText = scriptText.Replace("\t", "");
 
             // Appends only when jQuery is present and no element named "twiap_<name>" is already
@@ -90,7 +91,7 @@ namespace TwitterInAnApp
             // the function returns undefined rather than true.
             string ejector = @"(function() { if (typeof $ != 'undefined') { if($('body').find('[name=""twiap_[[0]]""]').length == 0) { $('body').append('[[1]]'); } return true; }} ) (); ";
             ejector = ejector.Replace("[[0]]", scriptName.ToLower());
-            ejector = ejector.Replace("[[1]]", scriptText.Replace("\"", "\\\""));
+            ejector = ejector.Replace("[[1]]", scriptText.Replace("\\", "\\\\").Replace("'", "\\'").Replace("\"", "\\\""));
 
             Task<JavascriptResponse> dynamicFunctionTracker = browser.GetMainFrame().EvaluateScriptAsync(ejector);
             // Injection is not awaited; this continuation only reports a failure once the
@@ -121,7 +122,7 @@ namespace TwitterInAnApp
         {
             // The text becomes a function body, so it must use "return" to hand back a value.
             string runner = "(function() { [[0]] }) ();";
-            runner = runner.Replace("[[0]]", scriptText.Replace("\"", "\\\""));
+            runner = runner.Replace("[[0]]", scriptText);
 
             JavascriptResponse response = await browser.GetMainFrame().EvaluateScriptAsync(runner);
             // Only the script's value is returned; the response's Success flag and Message are not
@@ -137,7 +138,7 @@ namespace TwitterInAnApp
         private static string GetDynamicScriptSource(string resourceName)
         {
             string source = string.Empty;
-            string resourceFile = resourceName.Replace(".", @"\");
+            string resourceFile = System.IO.Path.GetFileNameWithoutExtension(resourceName).Replace(".", @"\") + System.IO.Path.GetExtension(resourceName);
             string path = string.Format(@"{0}{1}", Configuration.GetDynamicScriptPath(), resourceFile);
 
             if (System.IO.File.Exists(path))

@@ -46,6 +46,10 @@ namespace TwitterInAnApp.Tests
             Assert.Equal(new[] { Method.Activity }, Read(DashboardPage.Column("Home", "@me", DashboardPage.Article("1003", Time + 2000), DashboardPage.Article("1002", Time + 1000))));
             Assert.Equal("1003", ConfigurationReader.ConfigurationReader.GetSetting("Home_@me", "LastDataKey"));
             Assert.Empty(Read(DashboardPage.Column("Home", "@me", DashboardPage.Article("1003", Time + 2000))));
+
+            // Sections without a class and articles without a key are passed over.
+            Assert.Equal(new[] { Method.Activity }, Read("<section></section>" + DashboardPage.Column("Home", "@me",
+                "<article></article>", DashboardPage.Article("1004", Time + 3000), DashboardPage.Article("1003", Time + 2000))));
         }
 
         [Fact]

@@ -160,6 +160,10 @@ namespace TwitterInAnApp.Tests
             Assert.Contains("var openExternally = true;", injected);
             Assert.DoesNotContain("twiap_sendonenter", injected);
             Assert.DoesNotContain("\r\n", injected);
+
+            // Code run as it is keeps its quotes.
+            TwitterInjection.ExecuteDynamicScript(browser, "Run", "return \"a\";");
+            Assert.Equal("(function() { return \"a\"; }) ();", browser.EvaluatedScripts.Last());
         }
 
         [Fact]
