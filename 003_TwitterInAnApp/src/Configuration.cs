@@ -350,6 +350,7 @@ namespace TwitterInAnApp
                         // If the key exists but has no PlayerVersion value, the cast yields null,
                         // so the lookup runs again on the next call.
                         _installedMPVersion = (string)reg.GetValue("PlayerVersion");
+                        reg.Close();
                     }
                     else
                     {

@@ -366,7 +366,7 @@ namespace TwitterInAnApp
         private void chkEnableVideo_CheckedChanged(object sender, EventArgs e)
         {
             chkPreparseURLs.Enabled = chkEnableVideo.Checked;
-            chkLoopVideos.Enabled = chkEnableVideo.Checked;
+            chkLoopVideos.Enabled = chkEnableVideo.Checked && !chkAlwaysViewExternally.Checked;
             chkAlwaysViewExternally.Enabled = chkEnableVideo.Checked;
             // Pre-parse is unchecked when video is turned off. Loop and View Externally keep their
             // checked state while disabled.
@@ -467,6 +467,8 @@ namespace TwitterInAnApp
                 txtCustomSound.Tag = openFileDialog.FileName;
                 txtCustomSound.Text = new FileInfo(openFileDialog.FileName).Name;
             }
+
+            openFileDialog.Dispose();
         }
     }
 }

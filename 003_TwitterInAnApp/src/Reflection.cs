@@ -173,12 +173,12 @@ namespace TwitterInAnApp
         /// <param name="value">A value which will be converted to the correct property type based on the property</param>
         public static bool SetPropertyValue(string propertyName, object objectInstance, object value)
         {
-            // This follows the same path walk as GetPropertyValue. Note that the final write goes
-            // to objectInstance using the last matched member, not to the intermediate instance
-            // reached by the walk. A nested path such as "A.B" therefore calls SetValue for B on
-            // the root object.
+            // This follows the same path walk as GetPropertyValue. The final write goes to the
+            // instance that holds the last matched member, so a nested path such as "A.B" calls
+            // SetValue for B on the value of A.
             MemberInfo valueProperty = null;
             object propertyInstance = null;
+            object parentInstance = null;
             bool propertyFound = false;
             bool success = false;
             List<string> propertyNameSegments = propertyName.Split('.').ToList();
@@ -196,15 +196,17 @@ namespace TwitterInAnApp
                     propertyFound = true;
 
                     valueProperty = checkValueProperty;
+                    parentInstance = propertyInstance;
                     if (propertyInstance != null)
                     {
                         propertyInstance = GetPropertyValue(valueProperty, propertyInstance);
                         if (checkValueProperty.GetType().IsClass)
                         {
                             // A null intermediate value is replaced by a fresh instance when the
-                            // type is a value type or has a public parameterless constructor. That
-                            // instance is only held in the local variable and is never assigned
-                            // back to its parent member.
+                            // type is a value type or has a public parameterless constructor, and
+                            // that instance is assigned to its parent member. A value-type
+                            // intermediate is read as a copy, so a write below it does not reach
+                            // the parent.
                             if (propertyInstance == null)
                             {
                                 //create one 
@@ -212,6 +214,7 @@ namespace TwitterInAnApp
                                 if (memberType.IsValueType || (!memberType.IsAbstract && memberType.GetConstructor(Type.EmptyTypes) != null))
                                 {
                                     propertyInstance = Activator.CreateInstance(memberType);
+                                    SetPropertyValue(parentInstance, checkValueProperty, propertyInstance);
                                 }
                             }
                             if (checkValueProperty is FieldInfo)
@@ -231,7 +234,7 @@ namespace TwitterInAnApp
             // When no segment matched, nothing is written and the method returns false.
             if (valueProperty != null)
             {
-                success = SetPropertyValue(objectInstance, valueProperty, value);
+                success = SetPropertyValue(parentInstance, valueProperty, value);
             } // endif
             
             return success;
@@ -246,8 +249,7 @@ namespace TwitterInAnApp
         {
             // Null becomes zero-like defaults for non-nullable types. A value type gives its
             // default instance, for example 0 for Int32 or false for Boolean. Other reference
-            // types give string.Empty for string; otherwise the boxed Int32 0. Nullable<T> gives
-            // null.
+            // types give string.Empty for string; otherwise null. Nullable<T> gives null.
             object result = null;
             bool nullable = false;
 
@@ -265,10 +267,10 @@ namespace TwitterInAnApp
             {
                 if (!nullable)
                 {
-                    // For any reference type other than string, this yields a boxed Int32 0. The
+                    // For any reference type other than string, this yields null. The
                     // typeof(bool) and typeof(DateTime?) checks cannot be reached here, because
                     // both of those are value types.
-                    result = type == typeof(bool) ? (object)false : type == typeof(string) ? string.Empty : type == typeof(DateTime?) ? null : (object)0;
+                    result = type == typeof(bool) ? (object)false : type == typeof(string) ? string.Empty : type == typeof(DateTime?) ? null : (object)null;
                 } // endif
             } // endif
 
@@ -452,11 +454,10 @@ namespace TwitterInAnApp
                         objectType = ((PropertyInfo)propertyInfo).PropertyType;
                     } // endif
 
-                    // The associated object is followed only while the member type is a class.
-                    // Value-typed segments keep the previous object, so later reads run against
-                    // the wrong instance. GetPropertyValue returns null for a null object, and the
+                    // The associated object is followed through every property or field, value
+                    // types included. GetPropertyValue returns null for a null object, and the
                     // chain stays null from then on.
-                    if(objectType.IsClass)
+                    if(propertyInfo is FieldInfo || propertyInfo is PropertyInfo)
                     {
                         associatedObject = GetPropertyValue(propertyInfo, associatedObject);
                     } // endif
@@ -477,9 +478,8 @@ namespace TwitterInAnApp
         /// <param name="parameterNames">Parameter names.</param>
         public static MethodInfo GetMethod(Type sourceType, string methodName, params string[] parameterNames)
         {
-            // Parameters are matched by name only, ignoring order and type. The counter is not
-            // reset between overloads, so matches from an earlier same-named method with the same
-            // parameter count carry over into the next one.
+            // Parameters are matched by name only, ignoring order and type. The counter starts
+            // again for each overload.
             int parameterCount = parameterNames.Length;
             int methodParameterMatches = 0;
             MethodInfo foundMethod = null;
@@ -492,6 +492,7 @@ namespace TwitterInAnApp
                     int foundParameterCount = method.GetParameters().Count();
                     if (parameterCount == foundParameterCount)
                     {
+                        methodParameterMatches = 0;
                         foreach (ParameterInfo parmInfo in method.GetParameters())
                         {
                             if (parameterNames.Where(param => param.ToLower() == parmInfo.Name.ToLower()).Count() > 0)
@@ -739,9 +740,8 @@ namespace TwitterInAnApp
                     if (propertyRecords.Length > 0)
                     {
                         // Compares one named value of the member's first attribute with the same
-                        // value on attributeInstance. A null value on the member's attribute
-                        // throws from Equals.
-                        if (GetPropertyValue(propertyToCompare, propertyRecords.GetValue(0)).Equals(GetPropertyValue(propertyToCompare, attributeInstance)))
+                        // value on attributeInstance. A null value matches only a null value.
+                        if (Equals(GetPropertyValue(propertyToCompare, propertyRecords.GetValue(0)), GetPropertyValue(propertyToCompare, attributeInstance)))
                         {
                             member = memberProperty;
                             break;
@@ -810,8 +810,7 @@ namespace TwitterInAnApp
                 propertyUnderlyingType = Nullable.GetUnderlyingType(propertyType) ?? propertyType;
                 // Every public property and field is set to the default of its underlying type.
                 // Nullable members therefore receive 0 or false rather than null, and
-                // reference-type members other than string are offered Int32 0, which
-                // SetPropertyValue rejects without throwing.
+                // reference-type members other than string get null.
                 SetPropertyValue(itemInstance, member, GetDefault(propertyUnderlyingType));
             } // end foreach
         } // end PopulateObjectWithDefaults

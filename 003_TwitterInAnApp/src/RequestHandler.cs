@@ -19,6 +19,9 @@ namespace TwitterInAnApp
 
         [DllImport("user32.dll")]
         public static extern int SendMessage(IntPtr hwnd, int message, int wParam, IntPtr lParam);
+
+        private Icon _windowIcon;
+
         /// <summary>
         /// Sets the large window icon from the app folder's Images directory. Any failure, such as
         /// a missing icon file, is swallowed so navigation is not affected.
@@ -29,9 +32,9 @@ namespace TwitterInAnApp
             {
                 var handle = browser.GetHost().GetWindowHandle();
                 var iconFile = Path.Combine(ApplicationUtility.ApplicationPath(), @"Images\TwitterLogoTransparent.ico");
-                // The Icon is never disposed, because the window keeps using its handle.
-                var file = new Icon(iconFile);
-                SendMessage(handle, RequestHandler.WM_SETICON, RequestHandler.ICON_BIG, file.Handle);
+                // One Icon is kept for every navigation, because the window keeps using its handle.
+                _windowIcon = _windowIcon ?? new Icon(iconFile);
+                SendMessage(handle, RequestHandler.WM_SETICON, RequestHandler.ICON_BIG, _windowIcon.Handle);
             }
             catch (Exception)
             {

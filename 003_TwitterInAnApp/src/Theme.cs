@@ -208,6 +208,7 @@ namespace TwitterInAnApp
             var rectangle = new Rectangle(0, 0, e.Item.Size.Width - 1, e.Item.Size.Height - 1);
             e.Graphics.FillRectangle(myBrush, rectangle);
             e.Graphics.DrawRectangle(Pens.Silver, rectangle);
+            myBrush.Dispose();
         }
     }
 

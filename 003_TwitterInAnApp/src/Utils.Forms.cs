@@ -184,9 +184,8 @@ namespace TwitterInAnApp
 
                 if (scanChildControls)
                 {
-                    // Passes false, so only the form's children and their direct children are
-                    // searched.
-                    controls.AddRange(GetControlsRecursive(c, false, controlType));
+                    //  Gradually adding the child controls
+                    controls.AddRange(GetControlsRecursive(c, scanChildControls, controlType));
                 }
             }
 

@@ -22,6 +22,30 @@ namespace TwitterInAnApp.Tests
             Assert.True(Reflection.SetPropertyValue("Width", label, "120"));
             Assert.Equal(120, label.Width);
             Assert.False(Reflection.SetPropertyValue("NoSuchProperty", label, "x"));
+
+            var panel = new Panel { Text = "panel" };
+            label.Parent = panel;
+            Assert.True(Reflection.SetPropertyValue("Parent.Text", label, "nested"));
+            Assert.Equal("nested", panel.Text);
+            Assert.Equal("after", label.Text);
+
+            label.Tag = "tagged";
+            Assert.True(Reflection.SetPropertyValue("Tag", label, null));
+            Assert.Null(label.Tag);
+        }
+
+        [Fact]
+        public void FormControlsAreFoundAtEveryDepth()
+        {
+            var form = new Form();
+            var outer = new Panel();
+            var inner = new Panel();
+            var deep = new Label();
+            inner.Controls.Add(deep);
+            outer.Controls.Add(inner);
+            form.Controls.Add(outer);
+
+            Assert.Equal(new Control[] { deep }, Forms.GetControlsRecursive(form, true, typeof(Label)));
         }
 
         [Fact]
