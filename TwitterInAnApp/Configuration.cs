@@ -51,7 +51,7 @@ namespace TwitterInAnApp
         private static bool _loopVideos = true;
         private static bool _replyUsingFullComposer = false;
         private static bool _openTwitterLinksInExternalBrowser = false;
-        private static bool _openVideoLinksInExternally = false;
+        private static bool _openVideoLinksExternally = false;
         private static bool _enableCustomNotification = false;
 
         /// <summary>
@@ -275,10 +275,10 @@ namespace TwitterInAnApp
             set { _openTwitterLinksInExternalBrowser = value; }
         }
 
-        public static bool OpenVideoLinksEternally
+        public static bool OpenVideoLinksExternally
         {
-            get { return _openVideoLinksInExternally; }
-            set { _openVideoLinksInExternally = value; }
+            get { return _openVideoLinksExternally; }
+            set { _openVideoLinksExternally = value; }
         }
 
         public static int LastWidth
@@ -428,10 +428,9 @@ namespace TwitterInAnApp
                 _replyUsingFullComposer = ConfigurationReader.ConfigurationReader.GetSetting("Options", "ReplyUsingFullComposer", "false").ToLower() == "true";
                 // The fallback here is "true" although the field default is false.
                 _openTwitterLinksInExternalBrowser = ConfigurationReader.ConfigurationReader.GetSetting("Options", "OpenTwitterLinksInExternalBrowser", "true").ToLower() == "true";
-                // The field and property names say "InExternally" and "Eternally", but the key on
-                // disk is "OpenVideoLinksInExternalBrowser"; keep the key as it is so existing
-                // files still load.
-                _openVideoLinksInExternally = ConfigurationReader.ConfigurationReader.GetSetting("Options", "OpenVideoLinksInExternalBrowser", "false").ToLower() == "true";
+                // The key on disk is "OpenVideoLinksInExternalBrowser"; keep the key as it is so
+                // existing files still load.
+                _openVideoLinksExternally = ConfigurationReader.ConfigurationReader.GetSetting("Options", "OpenVideoLinksInExternalBrowser", "false").ToLower() == "true";
                 _enableCustomNotification = ConfigurationReader.ConfigurationReader.GetSetting("Options", "EnableCustomNotificationSound", "false").ToLower() == "true";
                 var tags = ConfigurationReader.ConfigurationReader.GetSetting("AutoTags", "HashTags", string.Empty);
                 // Hashtags are stored separated by ';' and held in memory separated by spaces. For
@@ -510,7 +509,7 @@ namespace TwitterInAnApp
             ConfigurationReader.ConfigurationReader.SaveSetting("Options", "LoopVideos", _loopVideos.ToString());
             ConfigurationReader.ConfigurationReader.SaveSetting("Options", "ReplyUsingFullComposer", _replyUsingFullComposer.ToString());
             ConfigurationReader.ConfigurationReader.SaveSetting("Options", "OpenTwitterLinksInExternalBrowser", _openTwitterLinksInExternalBrowser.ToString());
-            ConfigurationReader.ConfigurationReader.SaveSetting("Options", "OpenVideoLinksInExternalBrowser", _openVideoLinksInExternally.ToString());
+            ConfigurationReader.ConfigurationReader.SaveSetting("Options", "OpenVideoLinksInExternalBrowser", _openVideoLinksExternally.ToString());
             ConfigurationReader.ConfigurationReader.SaveSetting("Options", "EnableCustomNotificationSound", _enableCustomNotification.ToString());
             // This is the reverse of the load step, so a tag containing a space would be split
             // into two tags on the next load.

@@ -474,7 +474,7 @@ namespace TwitterInAnApp
             this.chkEnableContentCarousel.TabIndex = 43;
             this.chkEnableContentCarousel.Text = "Enable Content Carousel";
             this.chkEnableContentCarousel.UseVisualStyleBackColor = true;
-            this.chkEnableContentCarousel.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+            this.chkEnableContentCarousel.CheckedChanged += new System.EventHandler(this.chkEnableContentCarousel_CheckedChanged);
             // 
             // chkSendOnEnter
             // 

@@ -157,7 +157,7 @@ namespace TwitterInAnApp
             chkLoopVideos.Checked = Configuration.LoopVideos;
             chkFullComposer.Checked = Configuration.ReplyUsingFullComposer;
             chkOpenTwitterLinksExternally.Checked = Configuration.OpenTwitterLinksInExternalBrowser;
-            chkAlwaysViewExternally.Checked = Configuration.OpenVideoLinksEternally;
+            chkAlwaysViewExternally.Checked = Configuration.OpenVideoLinksExternally;
             chkCustomSound.Checked = Configuration.EnableCustomNotificationSound;
             txtCustomSound.Tag = Configuration.CustomNotificationSound;
             // The full path is kept in Tag and only the file name is displayed. An empty path is
@@ -284,7 +284,7 @@ namespace TwitterInAnApp
             Configuration.LoopVideos = chkLoopVideos.Checked;
             Configuration.ReplyUsingFullComposer = chkFullComposer.Checked;
             Configuration.OpenTwitterLinksInExternalBrowser = chkOpenTwitterLinksExternally.Checked;
-            Configuration.OpenVideoLinksEternally = chkAlwaysViewExternally.Checked;
+            Configuration.OpenVideoLinksExternally = chkAlwaysViewExternally.Checked;
             Configuration.EnableCustomNotificationSound = chkCustomSound.Checked;
             // With no sound chosen, Tag is null and an empty string is stored.
             Configuration.CustomNotificationSound = txtCustomSound.Tag != null ? txtCustomSound.Tag.ToString() : String.Empty;
@@ -381,7 +381,7 @@ namespace TwitterInAnApp
             numAutoHideSeconds.Enabled = chkAutohideNotifications.Checked;
         }
 
-        private void checkBox1_CheckedChanged(object sender, EventArgs e)
+        private void chkEnableContentCarousel_CheckedChanged(object sender, EventArgs e)
         {
             // The content carousel and auto-hide notifications exclude each other. Auto-hide is
             // cleared and locked while the carousel is on.
@@ -396,7 +396,7 @@ namespace TwitterInAnApp
         {
             chkEnableContentCarousel.Enabled = chkExtendedNotifications.Checked;
             // Turning off extended notifications also clears the carousel. That in turn fires
-            // checkBox1_CheckedChanged and re-enables auto-hide.
+            // chkEnableContentCarousel_CheckedChanged and re-enables auto-hide.
             if (!chkEnableContentCarousel.Enabled)
             {
                 chkEnableContentCarousel.Checked = false;

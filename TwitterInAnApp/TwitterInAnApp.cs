@@ -34,13 +34,13 @@ namespace TwitterInAnApp
 		private readonly System.Windows.Forms.Timer _animationTimer = new System.Windows.Forms.Timer();
 		private readonly System.Windows.Forms.Timer _toolbarTimer = new System.Windows.Forms.Timer();
 
-		private Options _optionsWindows = null;
+		private Options _optionsWindow = null;
 		private MediaPlayer _player = null;
 		private RealTimeHandler _realTimeHandler = null;
 		private ChromiumWebBrowser _twitterBrowser = null;
 		private ChromiumWebBrowser _facebookBrowser = null;
 		private Dictionary<string, string> _videoURLs = new Dictionary<string, string>();
-		private Timer _UIHandlingTimer = null;
+		private Timer _mentionTimer = null;
 
 		private bool _allowClose = false;
 		private bool _doFlash = false;
@@ -283,9 +283,8 @@ namespace TwitterInAnApp
 				txtAutoTags.GotFocus += txtAutoTags_GotFocus;
 				txtAutoTags.LostFocus += txtAutoTags_LostFocus;
 			}
-			catch (Exception exception)
+			catch (Exception)
 			{
-				var message = exception;
 				throw;
 			}
 		}
@@ -681,12 +680,12 @@ namespace TwitterInAnApp
 
 		private void ShowSettings()
 		{
-			if (_optionsWindows == null)
+			if (_optionsWindow == null)
 			{
-				_optionsWindows = new Options();
+				_optionsWindow = new Options();
 			}
 
-			_optionsWindows.TweetColumns = (NotificationParser.TweetColumns.Clone()) as List<TweetColumn>;
+			_optionsWindow.TweetColumns = (NotificationParser.TweetColumns.Clone()) as List<TweetColumn>;
 			var currentTargetSite = Configuration.TargetSite;
 			var currentAutoResize = Configuration.AutoSizeToContent;
 			var autoHideToolbar = Configuration.AutoHideToolbar;
@@ -698,24 +697,24 @@ namespace TwitterInAnApp
 			var hasReplyContext = Configuration.RemoveReplyContext;
 			var cleanReply = Configuration.ReplyUsingFullComposer;
 			var sendOnEnter = Configuration.SendOnEnter;
-			var openVideoLinks = Configuration.OpenVideoLinksEternally;
+			var openVideoLinks = Configuration.OpenVideoLinksExternally;
 			var currentSoundFile = Configuration.CustomNotificationSound;
 			var hasRefreshed = false;
 
 			// Even if a window exists, the refresh button gets disabled, so ignore that and recreate the options if it can't be seen.
 			//
-			if (_optionsWindows.Visible == false)
+			if (_optionsWindow.Visible == false)
 			{
-				var result = _optionsWindows.ShowDialog();
+				var result = _optionsWindow.ShowDialog();
 
 				if (result == DialogResult.OK)
 				{
 					SetupAppBehaviour(currentTargetSite != Configuration.TargetSite, currentAutoResize != Configuration.AutoSizeToContent);
-					hasRefreshed = _optionsWindows.BrowserRefreshRequired;
+					hasRefreshed = _optionsWindow.BrowserRefreshRequired;
 
 					if (hasRefreshed == true)
 					{
-						NotificationParser.TweetColumns = _optionsWindows.TweetColumns;
+						NotificationParser.TweetColumns = _optionsWindow.TweetColumns;
 					}
 
 					if (autoHideToolbar == true && Configuration.AutoHideToolbar == false)
@@ -763,7 +762,7 @@ namespace TwitterInAnApp
 						               sendOnEnter != Configuration.SendOnEnter ||
 						               hasReplyContext != Configuration.RemoveReplyContext ||
 						               cleanReply != Configuration.ReplyUsingFullComposer ||
-						               openVideoLinks != Configuration.OpenVideoLinksEternally;
+						               openVideoLinks != Configuration.OpenVideoLinksExternally;
 					}
 
 					if (hasRefreshed == true)
@@ -859,16 +858,16 @@ namespace TwitterInAnApp
 
 		private void SetupMentionTimer()
 		{
-			_UIHandlingTimer = new Timer();
-			_UIHandlingTimer.Interval = 1000;
-			_UIHandlingTimer.Tick += _mentionTimer_Tick;
+			_mentionTimer = new Timer();
+			_mentionTimer.Interval = 1000;
+			_mentionTimer.Tick += _mentionTimer_Tick;
 
-			_UIHandlingTimer.Start();
+			_mentionTimer.Start();
 		}
 
 		private async void _mentionTimer_Tick(object sender, EventArgs e)
 		{
-			_UIHandlingTimer.Stop();
+			_mentionTimer.Stop();
 
 			_notificationElapsedTimer++;
 
@@ -888,7 +887,7 @@ namespace TwitterInAnApp
 				await UpdateUI();
 			}
 
-			_UIHandlingTimer.Start();
+			_mentionTimer.Start();
 		}
 
 		private async void GetBrowserNotificationSound()
@@ -1116,21 +1115,20 @@ namespace TwitterInAnApp
 
 		async Task UpdateUI()
 		{
-			var intellisense = string.Empty;
-			var intellisenseFB = string.Empty;
+			var pageSource = string.Empty;
+			var facebookPageSource = string.Empty;
 
 			try
 			{
 				var doNotification = false;
 				var doFBNotification = false;
 				var isStartup = _isStartupCheck;
-				int timeoutMilliseconds = 1000;
 
 				if (_twitterBrowser.IsBrowserInitialized == true &&
 				    _twitterBrowser.IsLoading == false)
 				{
 					var mainSource = _twitterBrowser.GetBrowser().MainFrame.GetSourceAsync();
-					intellisense = await mainSource.TimeoutAfter(new TimeSpan(0, 0, 0, 2));
+					pageSource = await mainSource.TimeoutAfter(new TimeSpan(0, 0, 0, 2));
 
 					// Check for TweetDeck update message, the continued ad hoc testing for these
 					// is annoying, auto-reload doesn't seem available via this message
@@ -1145,18 +1143,18 @@ namespace TwitterInAnApp
 				    _facebookBrowser.IsLoading == false)
 				{
 					var facebookSource = _facebookBrowser.GetBrowser().MainFrame.GetSourceAsync();
-					intellisenseFB = await facebookSource.TimeoutAfter(new TimeSpan(0, 0, 0, 2));
+					facebookPageSource = await facebookSource.TimeoutAfter(new TimeSpan(0, 0, 0, 2));
 				}
 
-				if (string.IsNullOrEmpty(intellisense) == false)
+				if (string.IsNullOrEmpty(pageSource) == false)
 				{
-					doNotification |= NotificationParser.HasNewTwitterNotifications(intellisense, ref _isStartupCheck, false) ||
+					doNotification |= NotificationParser.HasNewTwitterNotifications(pageSource, ref _isStartupCheck, false) ||
 					                          NotificationParser.HasTweetDeckUpdate;
 				}
 
-				if (string.IsNullOrEmpty(intellisenseFB) == false)
+				if (string.IsNullOrEmpty(facebookPageSource) == false)
 				{
-					doFBNotification |= NotificationParser.HasNewFacebookNotifications(intellisenseFB, ref _isStartupCheck, false);
+					doFBNotification |= NotificationParser.HasNewFacebookNotifications(facebookPageSource, ref _isStartupCheck, false);
 				}
 
 				if ((doNotification == true || doFBNotification == true) &&
@@ -1208,7 +1206,7 @@ namespace TwitterInAnApp
 						{
 							if (_extendedAlertWindow.IsInitialized == false)
 							{
-								_extendedAlertWindow.SetupWindow(intellisense);
+								_extendedAlertWindow.SetupWindow(pageSource);
 							}
 
 							if (_extendedAlertWindow.Visible == false)
@@ -1248,11 +1246,11 @@ namespace TwitterInAnApp
 				if (btnAutoPurge.Checked == true)
 				{
 					// Check for new tweets/notifications/etc and purge old stuff to help performance.
-					ColumnAnalyzer.PurgeTwitterContent(_twitterBrowser, intellisense);
+					ColumnAnalyzer.PurgeTwitterContent(_twitterBrowser, pageSource);
 
 					if (Configuration.EnableFacebook == true)
 					{
-						ColumnAnalyzer.PurgeFacebookContent(_facebookBrowser, intellisenseFB);
+						ColumnAnalyzer.PurgeFacebookContent(_facebookBrowser, facebookPageSource);
 					}
 				}
 			}
@@ -1587,10 +1585,10 @@ namespace TwitterInAnApp
 
 		private void btnClose_Click(object sender, EventArgs e)
 		{
-			if (_optionsWindows != null)
+			if (_optionsWindow != null)
 			{
-				_optionsWindows.Close();
-				_optionsWindows = null;
+				_optionsWindow.Close();
+				_optionsWindow = null;
 			}
 
 			Close();
@@ -1680,12 +1678,12 @@ namespace TwitterInAnApp
 			Theme.ApplyTheme(lblNewVersion);
 
 			// Feel free to use any Type you want , to make your own animation
-			var transition0 = new Transitions.Transition(new Transitions.TransitionType_Acceleration(500));
+			var transition = new Transitions.Transition(new Transitions.TransitionType_Acceleration(500));
 
-			transition0.TransitionCompletedEvent += transition_completed; // get notified when each animation completes.
-			transition0.add(toolStrip1, "Top", 0);
+			transition.TransitionCompletedEvent += transition_completed; // get notified when each animation completes.
+			transition.add(toolStrip1, "Top", 0);
 			toolStrip1.BringToFront();
-			transition0.run(); // starts the animation.
+			transition.run(); // starts the animation.
 
 			_isAnimating = true;
 		}
@@ -1693,12 +1691,12 @@ namespace TwitterInAnApp
 		private void HideToolbar()
 		{
 			// Feel free to use any Type you want , to make your own animation
-			var transition0 = new Transitions.Transition(new Transitions.TransitionType_Acceleration(500));
+			var transition = new Transitions.Transition(new Transitions.TransitionType_Acceleration(500));
 
-			transition0.TransitionCompletedEvent += transition_completed; // get notified when each animation completes.
-			transition0.add(toolStrip1, "Top", -18);
+			transition.TransitionCompletedEvent += transition_completed; // get notified when each animation completes.
+			transition.add(toolStrip1, "Top", -18);
 			toolStrip1.BringToFront();
-			transition0.run(); // starts the animation.
+			transition.run(); // starts the animation.
 		}
 
 		void transition_completed(object sender, Transitions.Transition.Args e)
@@ -1860,12 +1858,12 @@ namespace TwitterInAnApp
 			CancelAnimationTimer(this, null);
 		}
 
-		private void toolStripButton1_Click(object sender, EventArgs e)
+		private void btnFacebookDevTools_Click(object sender, EventArgs e)
 		{
 			_facebookBrowser.ShowDevTools();
 		}
 
-		private void toolStripButton1_Click_1(object sender, EventArgs e)
+		private void btnPlayNotification_Click(object sender, EventArgs e)
 		{
 			PlayNotification();
 		}
@@ -2036,7 +2034,7 @@ namespace TwitterInAnApp
 			resources.ApplyResources(this.btnFacebookDevTools, "btnFacebookDevTools");
 			this.btnFacebookDevTools.Name = "btnFacebookDevTools";
 			this.btnFacebookDevTools.Padding = new System.Windows.Forms.Padding(10, 0, 0, 0);
-			this.btnFacebookDevTools.Click += new System.EventHandler(this.toolStripButton1_Click);
+			this.btnFacebookDevTools.Click += new System.EventHandler(this.btnFacebookDevTools_Click);
 			// 
 			// separatorDevTools
 			// 

@@ -216,7 +216,7 @@ namespace TwitterInAnApp
                 source = GetDynamicScriptSource("TwitterInAnApp.Scripts.VideoChecker.html");
                 // bool.ToString gives "True" or "False"; lowercasing turns it into the JavaScript
                 // literal true or false.
-                InjectDynamicScript(twitterBrowser, "VideoChecker", source.Replace("[[OPEN_VIDEOS_EXTERNALLY]]", Configuration.OpenVideoLinksEternally.ToString().ToLower()));
+                InjectDynamicScript(twitterBrowser, "VideoChecker", source.Replace("[[OPEN_VIDEOS_EXTERNALLY]]", Configuration.OpenVideoLinksExternally.ToString().ToLower()));
             }
         }
 

@@ -150,7 +150,7 @@ namespace TwitterInAnApp.Tests
 
             Configuration.SendOnEnter = false;
             Configuration.ReplyUsingFullComposer = true;
-            Configuration.OpenVideoLinksEternally = true;
+            Configuration.OpenVideoLinksExternally = true;
             var browser = LoadedBrowser();
             TwitterInjection.PerformInjections(browser);
             var injected = string.Join("\n", browser.EvaluatedScripts);
