@@ -100,8 +100,8 @@ namespace TwitterInAnApp
             // Calls made from another thread are sent through Invoke to the UI thread.
             if (InvokeRequired)
             {
-                ParameterizedThreadStart reset = new ParameterizedThreadStart(this.MoveWindow);
-                Invoke(reset, parentWindow);
+                ParameterizedThreadStart moveWindow = new ParameterizedThreadStart(this.MoveWindow);
+                Invoke(moveWindow, parentWindow);
             }
             else
             {
@@ -216,8 +216,7 @@ namespace TwitterInAnApp
                 // Columns with no notifications get no heading.
                 if (column.Notifications != null && column.Notifications.Count > 0)
                 {
-                    Label columnLabel = new Label();
-                    columnLabel = GetLabel(string.Format("{0} ({1})", column.ColumnName, column.AccountName), true, ContentAlignment.MiddleCenter);
+                    Label columnLabel = GetLabel(string.Format("{0} ({1})", column.ColumnName, column.AccountName), true, ContentAlignment.MiddleCenter);
                     columnLabel.Margin = new Padding(0, 10, 0, 5);
                     flowControls.Controls.Add(columnLabel);
                     flowControls.SetFlowBreak(columnLabel, true);

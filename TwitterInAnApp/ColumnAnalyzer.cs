@@ -54,7 +54,7 @@ namespace TwitterInAnApp
                     var columnArticles = column.Descendants("article");
                     var columnArticlesCount = columnArticles.Count();
 
-                    if(columnArticles.Count() > Configuration.AutoPurgeTweets)
+                    if(columnArticlesCount > Configuration.AutoPurgeTweets)
                     {
                         List<string> tweetKeys = new List<string>();
                         int counter = 0;

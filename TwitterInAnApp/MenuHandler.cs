@@ -97,16 +97,16 @@ namespace TwitterInAnApp
 					();
 				";
 
-                var cssInjectionTask = browserControl.GetMainFrame().EvaluateScriptAsync(jsToExecute);
-                cssInjectionTask.ContinueWith(taskResult =>
+                var mouseTrackerTask = browserControl.GetMainFrame().EvaluateScriptAsync(jsToExecute);
+                mouseTrackerTask.ContinueWith(taskResult =>
                 {
                     // Only a completed evaluation replaces the stored element; faults and
                     // cancellations leave it as it was.
-                    if (cssInjectionTask.Status == TaskStatus.RanToCompletion)
+                    if (mouseTrackerTask.Status == TaskStatus.RanToCompletion)
                     {
-                        if (cssInjectionTask.Result != null)
+                        if (mouseTrackerTask.Result != null)
                         {
-                            _mouseoverElement = cssInjectionTask.Result.Result;
+                            _mouseoverElement = mouseTrackerTask.Result.Result;
                         }
                     }
                 }, TaskContinuationOptions.ExecuteSynchronously);

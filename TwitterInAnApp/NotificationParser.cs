@@ -209,9 +209,9 @@ namespace TwitterInAnApp
             var columnAccount = interactionContainer.Descendants("span").FirstOrDefault(span =>
                 span.Attributes["class"] != null &&
                 span.Attributes["class"].Value.Contains("attribution"));
-            var function = String.Empty;
+            var accountName = String.Empty;
             if (columnAccount != null)
-                function = columnAccount.InnerText.Trim();
+                accountName = columnAccount.InnerText.Trim();
 
             var columnAttribute = interactionContainer.Attributes.FirstOrDefault(attribute =>
                 attribute.Name.ToLower() == "data-column");
@@ -232,7 +232,7 @@ namespace TwitterInAnApp
                 {
 
                     columnName = columnHeaderSpan.InnerText.Trim();
-                    columnHeader = $"{columnName} ({function})";
+                    columnHeader = $"{columnName} ({accountName})";
                     lastKey = columnConfiguration.LastDataKey;
                     lastTimestamp = columnConfiguration.LastTimestamp;
                     // Articles without a data-key attribute are passed over.
@@ -258,7 +258,7 @@ namespace TwitterInAnApp
                     var artCount = 0;
                     foreach (var article in articles)
                     {
-                        var breakOut = false;
+                        var isNewer = false;
                         artCount++;
                         var tweetTime = article.Descendants("time").FirstOrDefault();
                         var tweetTimestamp = article.Descendants("div").FirstOrDefault(div =>
@@ -282,20 +282,19 @@ namespace TwitterInAnApp
                         var tweetDataKey = article.Attributes["data-key"] != null
                             ? article.Attributes["data-key"].Value
                             : string.Empty;
-                        HtmlAttribute tweetImageAttribute = null;
                         // The time is taken from the time element's data-time, then from a
                         // twiaptimestamp div, and otherwise from the current clock. It stays -1
                         // only when the found text fails to parse.
-                        var tweetTimeOut = -1L;
+                        var tweetTimeMilliseconds = -1L;
                         if (tweetTime != null)
                         {
-                            Int64.TryParse(tweetTime.Attributes["data-time"].Value, out tweetTimeOut);
+                            Int64.TryParse(tweetTime.Attributes["data-time"].Value, out tweetTimeMilliseconds);
                         }
                         else
                         {
                             if (tweetTimestamp != null)
                             {
-                                Int64.TryParse(tweetTimestamp.InnerText, out tweetTimeOut);
+                                Int64.TryParse(tweetTimestamp.InnerText, out tweetTimeMilliseconds);
                             }
                             else
                             {
@@ -308,7 +307,7 @@ namespace TwitterInAnApp
                                     ticksAsString = ticksAsString.Substring(0,
                                         ticksAsString.IndexOf(".", StringComparison.Ordinal));
                                 }
-                                Int64.TryParse(ticksAsString, out tweetTimeOut);
+                                Int64.TryParse(ticksAsString, out tweetTimeMilliseconds);
                             }
                         }
 
@@ -316,7 +315,7 @@ namespace TwitterInAnApp
                         // conversation still gets a new key.
                         if (isMessageColumn)
                         {
-                            tweetDataKey = $"{tweetDataKey}-{tweetTimeOut.ToString()}";
+                            tweetDataKey = $"{tweetDataKey}-{tweetTimeMilliseconds.ToString()}";
                         }
                         else if (tweetDataKey.ToLower().StartsWith("follow"))
                         {
@@ -356,7 +355,7 @@ namespace TwitterInAnApp
                                 // True means keep going: the item is newer than the saved one or
                                 // is a retweet, or it is a favourite within the first 20 articles.
                                 // Otherwise the loop stops below unless this is a test run.
-                                breakOut = !(tweetTimeOut <= lastTimestampNumeric && method != Notification.Method.Retweet) ||
+                                isNewer = !(tweetTimeMilliseconds <= lastTimestampNumeric && method != Notification.Method.Retweet) ||
                                           (method == Notification.Method.Favourite && artCount <= 20);
                             }
                             else
@@ -364,7 +363,7 @@ namespace TwitterInAnApp
                                 // With no saved timestamp, each article overwrites the baseline,
                                 // so the last one walked is the one kept.
                                 columnConfiguration.LastDataKey = tweetDataKey;
-                                columnConfiguration.LastTimestamp = tweetTimeOut.ToString();
+                                columnConfiguration.LastTimestamp = tweetTimeMilliseconds.ToString();
                                 Configuration.SaveColumnConfiguration(columnConfiguration);
                             }
 
@@ -408,17 +407,17 @@ namespace TwitterInAnApp
                                 // account. Other kinds need only one match.
                                 if (method == Notification.Method.Favourite)
                                 {
-                                    actionedBy = userAccountName == function &&
-                                                 userDetailString == function;
+                                    actionedBy = userAccountName == accountName &&
+                                                 userDetailString == accountName;
                                 }
                                 else
                                 {
-                                    actionedBy = userAccountName == function || userDetailString == function;
+                                    actionedBy = userAccountName == accountName || userDetailString == accountName;
                                 }
                             }
                             else
                             {
-                                actionedBy = userDetailString == function;
+                                actionedBy = userDetailString == accountName;
                             }
                             // The result is not used after this.
                             if (!userAccountName.StartsWith("@"))
@@ -430,7 +429,7 @@ namespace TwitterInAnApp
                             //      - if the key is the same or (AND IS FOR DEBUG NOTIFICATIONS)
                             //      - the action is by us!
 
-                            if (!((tweetDataKey.Equals(lastKey,StringComparison.CurrentCultureIgnoreCase) || !breakOut || actionedBy) && !forTestNotifications))
+                            if (!((tweetDataKey.Equals(lastKey,StringComparison.CurrentCultureIgnoreCase) || !isNewer || actionedBy) && !forTestNotifications))
                             {
                                 if (method == Notification.Method.Message)
                                 {
@@ -454,7 +453,7 @@ namespace TwitterInAnApp
                                 {
                                     var n = new Notification
                                     {
-                                        TimeStamp = tweetTimeOut,
+                                        TimeStamp = tweetTimeMilliseconds,
                                         Source = method,
                                         Html = article.InnerHtml,
                                         DataKey = tweetDataKey,
@@ -498,24 +497,21 @@ namespace TwitterInAnApp
         {
 
             var result = new List<Notification>();
-            var columnHeader = "Facebook";
             string lastKey = string.Empty;
             var articles = interactionContainer.Descendants("article").Where(article =>
                 article.Attributes["data-store"] != null && !string.IsNullOrEmpty(article.Attributes["data-store"].Value));
             foreach (var article in articles)
             {
-                var breakOut = false;
                 var tweetTime = article.Descendants("time").FirstOrDefault();
                 var isUnread = article.Attributes["class"] != null &&
                                article.Attributes["class"].Value.ToLower().Contains("is-unread");
                 var tweetDataKey = article.Attributes["data-dedupekey"] != null
                     ? article.Attributes["data-dedupekey"].Value
                     : string.Empty;
-                HtmlAttribute tweetImageAttribute = null;
-                var tweetTimeOut = -1L;
+                var tweetTimeMilliseconds = -1L;
                 if (tweetTime != null)
                 {
-                    Int64.TryParse(tweetTime.Attributes["data-time"].Value, out tweetTimeOut);
+                    Int64.TryParse(tweetTime.Attributes["data-time"].Value, out tweetTimeMilliseconds);
                 }
                 else
                 {
@@ -526,7 +522,7 @@ namespace TwitterInAnApp
                         ticksAsString = ticksAsString.Substring(0,
                             ticksAsString.IndexOf(".", StringComparison.Ordinal));
                     }
-                    Int64.TryParse(ticksAsString, out tweetTimeOut);
+                    Int64.TryParse(ticksAsString, out tweetTimeMilliseconds);
                 }
 
                 if (!string.IsNullOrEmpty(tweetDataKey))
@@ -555,7 +551,7 @@ namespace TwitterInAnApp
                         {
                             var n = new Notification
                             {
-                                TimeStamp = tweetTimeOut,
+                                TimeStamp = tweetTimeMilliseconds,
                                 Source = method,
                                 Html = article.InnerHtml,
                                 DataKey = tweetDataKey

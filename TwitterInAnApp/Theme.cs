@@ -58,14 +58,13 @@ namespace TwitterInAnApp
 
             foreach (Control c in parent.Controls)
             {
-                var scanChildControlsTemp = scanChildControls;
                 // Matching is on the exact runtime type, so subclasses of a listed type are not
                 // picked up. Children of a non-matching control are still scanned when recursion
                 // is on.
                 if (controlType.Contains(c.GetType()))
                     returnList.Add(c);
 
-                if (scanChildControlsTemp)
+                if (scanChildControls)
                     returnList.AddRange(GetControlsRecursive(c, scanChildControls, controlType));
             }
             return returnList;

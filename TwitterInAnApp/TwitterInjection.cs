@@ -59,13 +59,13 @@ namespace TwitterInAnApp
             // nothing retries it.
             if (twitterBrowser.IsLoading == false && twitterBrowser.IsBrowserInitialized == true)
             {
-                string escript = @"(function() { TD.settings.init(); TD.settings.setTheme('[0]'); TD.settings.theme='[0]'; return true; }) ();";
+                string themeScript = @"(function() { TD.settings.init(); TD.settings.setTheme('[0]'); TD.settings.theme='[0]'; return true; }) ();";
 
                 // Both "[0]" placeholders take the theme, e.g. "dark" gives setTheme('dark') and
                 // theme='dark'.
-                escript = escript.Replace("[0]", theme);
+                themeScript = themeScript.Replace("[0]", theme);
                 // The evaluation is not awaited, and a failure here is never reported.
-                twitterBrowser.GetMainFrame().EvaluateScriptAsync(escript);
+                twitterBrowser.GetMainFrame().EvaluateScriptAsync(themeScript);
             }
         }
 
@@ -78,7 +78,7 @@ namespace TwitterInAnApp
         public static async void InjectDynamicScript(IWebBrowser browser, string scriptName, string scriptText)
         {
             // Gives the script its lowercased name, so its "twiap_" marker matches the one the
-            // ejector looks for.
+            // injector looks for.
             scriptText = scriptText.Replace("[[0]]", scriptName.ToLower());
             // The script goes into a single-quoted JavaScript string literal, so CRLF and LF line
             // breaks are flattened to spaces to keep that literal on one line.
@@ -89,22 +89,22 @@ namespace TwitterInAnApp
             // Appends only when jQuery is present and no element named "twiap_<name>" is already
             // in the body, so a repeated call for the same name adds no duplicate. Without jQuery
             // the function returns undefined rather than true.
-            string ejector = @"(function() { if (typeof $ != 'undefined') { if($('body').find('[name=""twiap_[[0]]""]').length == 0) { $('body').append('[[1]]'); } return true; }} ) (); ";
-            ejector = ejector.Replace("[[0]]", scriptName.ToLower());
-            ejector = ejector.Replace("[[1]]", scriptText.Replace("\\", "\\\\").Replace("'", "\\'").Replace("\"", "\\\""));
+            string injector = @"(function() { if (typeof $ != 'undefined') { if($('body').find('[name=""twiap_[[0]]""]').length == 0) { $('body').append('[[1]]'); } return true; }} ) (); ";
+            injector = injector.Replace("[[0]]", scriptName.ToLower());
+            injector = injector.Replace("[[1]]", scriptText.Replace("\\", "\\\\").Replace("'", "\\'").Replace("\"", "\\\""));
 
-            Task<JavascriptResponse> dynamicFunctionTracker = browser.GetMainFrame().EvaluateScriptAsync(ejector);
+            Task<JavascriptResponse> injectionTask = browser.GetMainFrame().EvaluateScriptAsync(injector);
             // Injection is not awaited; this continuation only reports a failure once the
             // evaluation finishes.
-            dynamicFunctionTracker.ContinueWith(taskResult =>
+            injectionTask.ContinueWith(taskResult =>
             {
                 // Faulted or cancelled evaluations are not reported; only a completed evaluation
                 // whose script failed shows a message.
                 if (taskResult.Status == TaskStatus.RanToCompletion)
                 {
-                    if (!dynamicFunctionTracker.Result.Success)
+                    if (!injectionTask.Result.Success)
                     {
-                        MessageBox.Show(String.Format("Failed to inject dynamic script: '{0}', error was: {1}", scriptName, dynamicFunctionTracker.Result.Message), "Dynamic Script Injection Failure", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        MessageBox.Show(String.Format("Failed to inject dynamic script: '{0}', error was: {1}", scriptName, injectionTask.Result.Message), "Dynamic Script Injection Failure", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                 }
             }, TaskContinuationOptions.ExecuteSynchronously);

@@ -111,11 +111,9 @@ namespace TwitterInAnApp
         public static IEnumerable<Control> GetControlsRecursive(this Control parent, bool scanChildControls = false, params Type[] controlType)
         {
             List<Control> controls = new List<Control>();
-            bool controlFound;
 
             foreach (Control c in parent.Controls)
             {
-                controlFound = scanChildControls;
                 // The type must match exactly, so subclasses of a listed type are not included.
                 // Children of a non-matching control are still searched.
                 if (controlType.Contains(c.GetType()))
@@ -123,7 +121,7 @@ namespace TwitterInAnApp
                     controls.Add(c);
                 }
 
-                if (controlFound)
+                if (scanChildControls)
                 {
                     //  Gradually adding the child controls
                     controls.AddRange(GetControlsRecursive(c, scanChildControls, controlType));
@@ -324,12 +322,12 @@ namespace TwitterInAnApp
             else if (sourceControl is CheckBox && value != null)
             {
                 //  Doesn't throw an error if not found
-                bool restrictUseOfShiftKeyAsModifier;
+                bool isChecked;
                 // bool.TryParse accepts "True" or "false" in any case. Any other text leaves
                 // valueSet false, so the fallback runs.
-                if (bool.TryParse(value.ToString(), out restrictUseOfShiftKeyAsModifier))
+                if (bool.TryParse(value.ToString(), out isChecked))
                 {
-                    ((CheckBox)sourceControl).Checked = restrictUseOfShiftKeyAsModifier;
+                    ((CheckBox)sourceControl).Checked = isChecked;
                     valueSet = true;
                 }
             }
