@@ -82,7 +82,7 @@ namespace TwitterInAnApp
 				}
 				// The class match is lower-cased, so "Column-Panel" matches as well as
 				// "column-panel".
-				HtmlNode firstNode = htmlDocument.DocumentNode.Descendants("div").FirstOrDefault((HtmlNode section) => section.Attributes["class"] != null && section.Attributes["class"].Value.ToLower().Contains("column-panel"));
+				HtmlNode firstNode = htmlDocument.DocumentNode.Descendants("div").FirstOrDefault(section => section.Attributes["class"] != null && section.Attributes["class"].Value.ToLower().Contains("column-panel"));
 				if (firstNode != null)
 				{
 					TweetColumn tweetColumn = NotificationParser.CheckColumn(firstNode);
@@ -131,13 +131,13 @@ namespace TwitterInAnApp
 		/// </summary>
 		public void ShowVideo(object tweetId, string videoUrl)
 		{
-			string tweetId2 = tweetId.ToString();
-			if (VideoAnalyzer.TrackingQueue.ContainsKey(tweetId2))
+			string key = tweetId.ToString();
+			if (VideoAnalyzer.TrackingQueue.ContainsKey(key))
 			{
 				// The flag is set before any lookup so the completion callback shows the player
 				// rather than the browser, even if analysis finishes later.
-				VideoAnalyzer.TrackingQueue[tweetId2].ShowInBrowser = false;
-				if (VideoAnalyzer.TrackingQueue[tweetId2].Result == null)
+				VideoAnalyzer.TrackingQueue[key].ShowInBrowser = false;
+				if (VideoAnalyzer.TrackingQueue[key].Result == null)
 				{
 					// With pre-parsing on, analysis is already running in the background, so the
 					// user is asked to retry instead of starting a second page load.
@@ -149,7 +149,7 @@ namespace TwitterInAnApp
 					{
 						// The start time is reset because the 30 second limit in
 						// VideoAnalysisNotReady is measured from it.
-						VideoAnalyzer.TrackingQueue[tweetId2].AnalysisStartTime = DateTime.Now;
+						VideoAnalyzer.TrackingQueue[key].AnalysisStartTime = DateTime.Now;
 						// The id must parse as a long, or this throws.
 						this.GetAndDisplayVideo(long.Parse(tweetId.ToString()));
 					}
@@ -177,11 +177,11 @@ namespace TwitterInAnApp
 		/// </summary>
 		public void ShowInBrowser(object tweetId, string videoUrl)
 		{
-			string tweetId2 = tweetId.ToString();
-			if (VideoAnalyzer.TrackingQueue.ContainsKey(tweetId2))
+			string key = tweetId.ToString();
+			if (VideoAnalyzer.TrackingQueue.ContainsKey(key))
 			{
-				VideoAnalyzer.TrackingQueue[tweetId2].ShowInBrowser = true;
-				if (VideoAnalyzer.TrackingQueue[tweetId2].Result == null)
+				VideoAnalyzer.TrackingQueue[key].ShowInBrowser = true;
+				if (VideoAnalyzer.TrackingQueue[key].Result == null)
 				{
 					if (Configuration.PreParseVideoURLs)
 					{
@@ -189,13 +189,13 @@ namespace TwitterInAnApp
 					}
 					else
 					{
-						VideoAnalyzer.TrackingQueue[tweetId2].AnalysisStartTime = DateTime.Now;
+						VideoAnalyzer.TrackingQueue[key].AnalysisStartTime = DateTime.Now;
 						this.GetAndDisplayVideo(long.Parse(tweetId.ToString()));
 					}
 				}
 				else
 				{
-					RealTimeHandler.OpenInBrowser(VideoAnalyzer.TrackingQueue[tweetId2].SourceURL);
+					RealTimeHandler.OpenInBrowser(VideoAnalyzer.TrackingQueue[key].SourceURL);
 				}
 			}
 			else
@@ -210,13 +210,13 @@ namespace TwitterInAnApp
 		/// </summary>
 		public static async Task<string> GetFinalURL(string targetUrl)
 		{
-			string text = string.Empty;
+			string finalUrl = string.Empty;
 			HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(targetUrl);
 			using (HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse())
 			{
-				text = httpWebResponse.ResponseUri.AbsoluteUri;
+				finalUrl = httpWebResponse.ResponseUri.AbsoluteUri;
 			}
-			return text;
+			return finalUrl;
 		}
 
 		private static void OnBrowserShutdown(Browser instance)
@@ -240,7 +240,7 @@ namespace TwitterInAnApp
 			VideoAnalyzer.VideoAnalysisComplete(browser, key, analysisResult);
 			// A single https URL is downloaded first, and this method is passed back as the
 			// callback so the display branch runs once the download completes.
-			if (analysisResult.SourceWasFound && analysisResult.VideoUrls.First<string>().ToLower().StartsWith("https") && analysisResult.VideoUrls.Count == 1)
+			if (analysisResult.SourceWasFound && analysisResult.VideoUrls.First().ToLower().StartsWith("https") && analysisResult.VideoUrls.Count == 1)
 			{
 				VideoAnalyzer.DownloadAndShowVideoContent(browser, key, new VideoAnalyzer.AnalysisComplete(this.VideoAnalysisComplete));
 			}
@@ -265,12 +265,12 @@ namespace TwitterInAnApp
 		{
 			if (VideoAnalyzer.TrackingQueue.ContainsKey(key))
 			{
-				VideoAnalyzer.VideoTracker vt = VideoAnalyzer.TrackingQueue[key];
-				if (vt.Result == null)
+				VideoAnalyzer.VideoTracker tracker = VideoAnalyzer.TrackingQueue[key];
+				if (tracker.Result == null)
 				{
 					// Polls once a second until 30 seconds after AnalysisStartTime, then reports a
 					// null result and stops tracking the post.
-					if (DateTime.Now.Subtract(vt.AnalysisStartTime).TotalSeconds < 30.0)
+					if (DateTime.Now.Subtract(tracker.AnalysisStartTime).TotalSeconds < 30.0)
 					{
 						await Task.Delay(1000);
 						VideoAnalyzer.GetVideoUrl(instance, sender, key, completionCallback, notReadyCallback);
@@ -298,10 +298,10 @@ namespace TwitterInAnApp
 		{
 			if (VideoAnalyzer.TrackingQueue.ContainsKey(tweetId.ToString()))
 			{
-				VideoAnalyzer.VideoTracker lagTrack = VideoAnalyzer.TrackingQueue[tweetId.ToString()];
+				VideoAnalyzer.VideoTracker tracker = VideoAnalyzer.TrackingQueue[tweetId.ToString()];
 				// The new browser loads the source page and calls GetVideoAnalysisResult once it
 				// has loaded.
-				Browser lagInstance = new Browser(lagTrack.SourceURL, tweetId.ToString(), new Browser.BrowserLoaded(this.GetVideoAnalysisResult), new Browser.CloseBrowser(RealTimeHandler.OnBrowserShutdown));
+				new Browser(tracker.SourceURL, tweetId.ToString(), new Browser.BrowserLoaded(this.GetVideoAnalysisResult), new Browser.CloseBrowser(RealTimeHandler.OnBrowserShutdown));
 			}
 		}
 
@@ -316,14 +316,14 @@ namespace TwitterInAnApp
 			// UpdateTweetDeck clears it.
 			if (!NotificationParser.HasTweetDeckUpdate)
 			{
-				string text = "\r\n\r\n\t\t\t<div class='js-stream-item-content item-box js-show-detail ' style='color: rgb(225, 232, 237); background-color: rgb(34, 36, 38);'>\r\n\t\t\t\t<div class='activity-header has-source-avatar activity-header-wrapping cf'> <div class='obj-left item-img'>\r\n\t\t\t\t\t<img class='avatar pull-right size24' src='https://pbs.twimg.com/profile_images/3759540932/051e36e98a2b3776061fa6f611f5dcb0_400x400.png' width='24' height='24'> \r\n\t\t\t\t\t<i class='pull-right icon txt-base-medium activity-indicator'></i></div> <div class='nbfc'>\r\n\t\t\t\t\t<a class='account-link txt-bold' href='https://twitter.com/TweetDeck' rel='user' target='_blank'>TweetDeck</a> has a new update available!\r\n\t\t\t\t</div>\r\n\t\t\t</div>\r\n\r\n\t\t\t<div class='js-tweet tweet txt-mute' style='color: rgb(225, 232, 237);'>\r\n\t\t\t\t<header class='tweet-header flex flex-row'> \r\n\t\t\t\t\t<a class='account-link link-complex block flex-auto' href='https://twitter.com/tweetdeck' rel='user' target='_blank'>\r\n\t\t\t\t\t<div class='obj-left item-img tweet-img position-rel'>  \r\n\t\t\t\t\t</div> \r\n\t\t\t\t\t<div class='nbfc'> \r\n\t\t\t\t\t\t<span class='account-inline txt-ellipsis txt-small'></span> \r\n\t\t\t\t\t</div> \r\n\t\t\t\t\t</a>\r\n\t\t\t\t\t<time class='tweet-timestamp js-timestamp txt-mute flex-shrink--0 flex-align-self--flex-end' style='color: rgb(225, 232, 237);'>  \r\n\t\t\t\t\t</time>   \r\n\t\t\t\t</header>  \r\n\t\t\t\t<div class='tweet-body'> \r\n\t\t\t\t\t<p class='js-tweet-text tweet-text with-linebreaks ' lang='en'>Twitter have just released a new version of TweetDeck.<br />Click on the 'Settings' icon to update when you are ready!</p>\r\n\t\t\t\t</div> \r\n\t\t\t</div>";
+				string updateHtml = "\r\n\r\n\t\t\t<div class='js-stream-item-content item-box js-show-detail ' style='color: rgb(225, 232, 237); background-color: rgb(34, 36, 38);'>\r\n\t\t\t\t<div class='activity-header has-source-avatar activity-header-wrapping cf'> <div class='obj-left item-img'>\r\n\t\t\t\t\t<img class='avatar pull-right size24' src='https://pbs.twimg.com/profile_images/3759540932/051e36e98a2b3776061fa6f611f5dcb0_400x400.png' width='24' height='24'> \r\n\t\t\t\t\t<i class='pull-right icon txt-base-medium activity-indicator'></i></div> <div class='nbfc'>\r\n\t\t\t\t\t<a class='account-link txt-bold' href='https://twitter.com/TweetDeck' rel='user' target='_blank'>TweetDeck</a> has a new update available!\r\n\t\t\t\t</div>\r\n\t\t\t</div>\r\n\r\n\t\t\t<div class='js-tweet tweet txt-mute' style='color: rgb(225, 232, 237);'>\r\n\t\t\t\t<header class='tweet-header flex flex-row'> \r\n\t\t\t\t\t<a class='account-link link-complex block flex-auto' href='https://twitter.com/tweetdeck' rel='user' target='_blank'>\r\n\t\t\t\t\t<div class='obj-left item-img tweet-img position-rel'>  \r\n\t\t\t\t\t</div> \r\n\t\t\t\t\t<div class='nbfc'> \r\n\t\t\t\t\t\t<span class='account-inline txt-ellipsis txt-small'></span> \r\n\t\t\t\t\t</div> \r\n\t\t\t\t\t</a>\r\n\t\t\t\t\t<time class='tweet-timestamp js-timestamp txt-mute flex-shrink--0 flex-align-self--flex-end' style='color: rgb(225, 232, 237);'>  \r\n\t\t\t\t\t</time>   \r\n\t\t\t\t</header>  \r\n\t\t\t\t<div class='tweet-body'> \r\n\t\t\t\t\t<p class='js-tweet-text tweet-text with-linebreaks ' lang='en'>Twitter have just released a new version of TweetDeck.<br />Click on the 'Settings' icon to update when you are ready!</p>\r\n\t\t\t\t</div> \r\n\t\t\t</div>";
 				NotificationParser.Notification notification = new NotificationParser.Notification();
 				notification.ColumnHeader = "Twitter In An App";
 				notification.Source = NotificationParser.Notification.Method.TweetDeckUpdate;
-				notification.Html = text;
+				notification.Html = updateHtml;
 				// The notice goes only to the first column with notifications on; if there is
 				// none, it is dropped but the flag is still set.
-				TweetColumn firstColumn = NotificationParser.TweetColumns.FirstOrDefault((TweetColumn tweetColumn) => tweetColumn.EnableNotifications);
+				TweetColumn firstColumn = NotificationParser.TweetColumns.FirstOrDefault(tweetColumn => tweetColumn.EnableNotifications);
 				if (firstColumn != null)
 				{
 					firstColumn.Notifications.Add(notification);

@@ -22,7 +22,7 @@ namespace TwitterInAnApp
         /// <summary>
         /// Shuts down the tracker's off-screen browser, if any, before dropping the entry.
         /// </summary>
-        private static void ClearupTrackQueueItem(string videoKey)
+        private static void CleanupTrackingQueueItem(string videoKey)
         {
             if (TrackingQueue.ContainsKey(videoKey))
             {
@@ -49,7 +49,7 @@ namespace TwitterInAnApp
                 // started at 10:00 is cleared by the first check at or after 10:30.
                 if ((DateTime.Now - TrackingQueue[key].AnalysisStartTime).TotalMinutes >= 30)
                 {
-                    ClearupTrackQueueItem(key);
+                    CleanupTrackingQueueItem(key);
                 }
             }
         }
@@ -221,7 +221,7 @@ namespace TwitterInAnApp
         /// </summary>
         public static async Task<string> DownloadFile(string targetUrl, string targetFilename)
         {
-            var cachePath = "";
+            var downloadedFile = "";
             var request = WebRequest.Create(targetUrl) as HttpWebRequest;
 
             using (var response = request.GetResponse() as HttpWebResponse)
@@ -234,11 +234,11 @@ namespace TwitterInAnApp
                     {
                         responseStream.CopyTo(fs);
                     }
-                    cachePath = targetFilename;
+                    downloadedFile = targetFilename;
                 }
             }
 
-            return cachePath;
+            return downloadedFile;
         }
 
         public static void VideoAnalysisComplete(Browser browser, string key, VideoAnalysisResult analysisResult)
@@ -436,7 +436,7 @@ namespace TwitterInAnApp
         {
             if (TrackingQueue.ContainsKey(tweetId))
             {
-                ClearupTrackQueueItem(tweetId);
+                CleanupTrackingQueueItem(tweetId);
             }
         }
     }

@@ -63,18 +63,18 @@ namespace TwitterInAnApp
     bool exitWhile = false;
     bool isNullString = false;
     List<string> result = null;
-    string touse = entryM3U8FileLocation;
+    string playlistFile = entryM3U8FileLocation;
 
     //There may need to be several iterations based on what should be returned from the
     //subsequent files
     while ( ! exitWhile && ! isNullString )
     {
-     isNullString = string.IsNullOrEmpty(touse);
+     isNullString = string.IsNullOrEmpty(playlistFile);
 
      if (!isNullString)
      {
-      List<string> tsUrls = GetFilesFromM3U8(baseUrl, touse, M3uFileType.TSFile);
-      List<string> m3u8Urls = GetFilesFromM3U8(baseUrl, touse, M3uFileType.M3U8File);
+      List<string> tsUrls = GetFilesFromM3U8(baseUrl, playlistFile, M3uFileType.TSFile);
+      List<string> m3u8Urls = GetFilesFromM3U8(baseUrl, playlistFile, M3uFileType.M3U8File);
 
       if (tsUrls.Count > 0)
       {
@@ -87,7 +87,7 @@ namespace TwitterInAnApp
        {
         string newDownloadedFile =
          await DownloadM3U8(baseUrl, m3u8Urls.First());
-        touse = newDownloadedFile;
+        playlistFile = newDownloadedFile;
        }
        else
         isNullString = true;
@@ -271,17 +271,17 @@ namespace TwitterInAnApp
                         string firstPass = pageSource.Substring(idxFound, pageSource.IndexOf(",", idxFound + 1) - idxFound);
                         firstPass = firstPass.Substring(firstPass.IndexOf("http"));
 
-                        int idxSolidusQuestionMark = firstPass.IndexOf("?");
+                        int idxUrlEnd = firstPass.IndexOf("?");
 
                         // A URL with no "?" ends at its closing quote.
-                        if (idxSolidusQuestionMark == -1)
+                        if (idxUrlEnd == -1)
                         {
-                            idxSolidusQuestionMark = firstPass.IndexOf("\"");
+                            idxUrlEnd = firstPass.IndexOf("\"");
                         }
 
-                        if(idxSolidusQuestionMark > -1)
+                        if(idxUrlEnd > -1)
                         {
-                            firstPass = firstPass.Substring(0, idxSolidusQuestionMark);
+                            firstPass = firstPass.Substring(0, idxUrlEnd);
                             targetUrl = firstPass.Replace("\\", "");
                         }
                     }

@@ -307,7 +307,7 @@ namespace WPFIntegratedControls
         /// Throws on a null or empty playlist. If the player is not yet initialized, the index is
         /// reset but nothing loads.
         /// </summary>
-        public new void Play()
+        public void Play()
         {
             Reset();
             _activePlayer = MediaPlayer;
@@ -336,7 +336,7 @@ namespace WPFIntegratedControls
             }
         }
 
-        public new void Stop()
+        public void Stop()
         {
             Reset();
         }
