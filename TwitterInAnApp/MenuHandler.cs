@@ -84,11 +84,9 @@ namespace TwitterInAnApp
                     model.AddItem((CefMenuCommand)CopyImage, "Copy Image");
                 }
 
-                var jsToExecute = string.Empty;
-
                 // Reads a page-side global named currentMouseTracker. If the page does not define
                 // it, the script fails and the previous element is kept.
-                jsToExecute = @"
+                var jsToExecute = @"
 					(function() 
 					{						
 						return currentMouseTracker;
